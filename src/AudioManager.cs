@@ -3,22 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Audio;
 
-public enum UISoundType
-{
-    HoverButton,
-    Error,
-    Success,
-    BackToMenu,
-    HoverMenu,
-}
-
-[Serializable]
-public class SoundEntry
-{
-    public UISoundType type;
-    public AudioClip clip;
-}
-
 public class AudioManager : MonoBehaviour
 {
     public static AudioManager Instance { get; private set; }

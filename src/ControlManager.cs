@@ -1,4 +1,3 @@
-using Misc.Extensions;
 using System;
 using UnityEngine;
 using UnityEngine.InputSystem;

@@ -1,4 +1,3 @@
-using Player;
 using Unity.Burst;
 using Unity.Collections;
 using Unity.Entities;

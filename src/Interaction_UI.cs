@@ -121,7 +121,7 @@ public class Interaction_UI : MonoBehaviour
         // a style class.
         new_Button.RegisterCallback<ClickEvent>(evt =>
         {
-            Inter.Execute();
+            Inter.Execute(0, 0f, "");
             UI.gameObject.SetActive(false);
         });
 

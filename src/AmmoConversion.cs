@@ -1,0 +1,7 @@
+public enum AmmoConversion
+{
+    SmallToMedium,
+    MediumToBig,
+    BigToMedium,
+    MediumToSmall
+}

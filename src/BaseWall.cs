@@ -1,0 +1,6 @@
+using Unity.Entities;
+
+public struct BaseWall : IComponentData
+{
+    public float climbSpeed;
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// None is a plain binding; Positive and Negative name the parts of a 1D composite.
+/// </summary>
+public enum BindingPart
+{
+    None,
+    Positive,
+    Negative
+}

@@ -1,0 +1,8 @@
+using Unity.Entities;
+
+/// <summary>
+/// Data-free ECS tag.
+/// </summary>
+public struct Climb : IComponentData
+{
+}

@@ -1,0 +1,31 @@
+// Stand-in for Unity.Mathematics.bool3 (engine stand-in written for this project, not Unity's code).
+using System;
+
+namespace Unity.Mathematics
+{
+    [Serializable]
+    public struct bool3 : IEquatable<bool3>
+    {
+        public bool x;
+        public bool y;
+        public bool z;
+
+        public bool3(bool x, bool y, bool z) { this.x = x; this.y = y; this.z = z; }
+        public bool3(bool v) { x = v; y = v; z = v; }
+
+        public static implicit operator bool3(bool v) => new bool3(v);
+        public static bool3 operator !(bool3 a) => new bool3(!a.x, !a.y, !a.z);
+        public static bool3 operator &(bool3 a, bool3 b) => new bool3(a.x & b.x, a.y & b.y, a.z & b.z);
+        public static bool3 operator |(bool3 a, bool3 b) => new bool3(a.x | b.x, a.y | b.y, a.z | b.z);
+        public static bool3 operator ^(bool3 a, bool3 b) => new bool3(a.x ^ b.x, a.y ^ b.y, a.z ^ b.z);
+        public static bool3 operator ==(bool3 a, bool3 b) => new bool3(a.x == b.x, a.y == b.y, a.z == b.z);
+        public static bool3 operator !=(bool3 a, bool3 b) => new bool3(a.x != b.x, a.y != b.y, a.z != b.z);
+
+        public bool this[int index] => index switch { 0 => x, 1 => y, 2 => z, _ => throw new IndexOutOfRangeException() };
+
+        public bool Equals(bool3 other) => x == other.x && y == other.y && z == other.z;
+        public override bool Equals(object o) => o is bool3 v && Equals(v);
+        public override int GetHashCode() => HashCode.Combine(x, y, z);
+        public override string ToString() => $"bool3({x}, {y}, {z})";
+    }
+}

@@ -1,0 +1,32 @@
+// Stand-in for Unity.Mathematics.bool4 (engine stand-in written for this project, not Unity's code).
+using System;
+
+namespace Unity.Mathematics
+{
+    [Serializable]
+    public struct bool4 : IEquatable<bool4>
+    {
+        public bool x;
+        public bool y;
+        public bool z;
+        public bool w;
+
+        public bool4(bool x, bool y, bool z, bool w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        public bool4(bool v) { x = v; y = v; z = v; w = v; }
+
+        public static implicit operator bool4(bool v) => new bool4(v);
+        public static bool4 operator !(bool4 a) => new bool4(!a.x, !a.y, !a.z, !a.w);
+        public static bool4 operator &(bool4 a, bool4 b) => new bool4(a.x & b.x, a.y & b.y, a.z & b.z, a.w & b.w);
+        public static bool4 operator |(bool4 a, bool4 b) => new bool4(a.x | b.x, a.y | b.y, a.z | b.z, a.w | b.w);
+        public static bool4 operator ^(bool4 a, bool4 b) => new bool4(a.x ^ b.x, a.y ^ b.y, a.z ^ b.z, a.w ^ b.w);
+        public static bool4 operator ==(bool4 a, bool4 b) => new bool4(a.x == b.x, a.y == b.y, a.z == b.z, a.w == b.w);
+        public static bool4 operator !=(bool4 a, bool4 b) => new bool4(a.x != b.x, a.y != b.y, a.z != b.z, a.w != b.w);
+
+        public bool this[int index] => index switch { 0 => x, 1 => y, 2 => z, 3 => w, _ => throw new IndexOutOfRangeException() };
+
+        public bool Equals(bool4 other) => x == other.x && y == other.y && z == other.z && w == other.w;
+        public override bool Equals(object o) => o is bool4 v && Equals(v);
+        public override int GetHashCode() => HashCode.Combine(x, y, z, w);
+        public override string ToString() => $"bool4({x}, {y}, {z}, {w})";
+    }
+}
