@@ -136,16 +136,15 @@ public class AudioManager3D : MonoBehaviour
         // Berechne Gewichtungen (0..1)
         float wNear = 0f, wFar = 0f;
 
-        if (so.HasNear)
-        {
-            // Near weight is 1 up to NearMaxDistance and then falls linearly over CrossfadeWidth.
-            // Example: NearMax 20 and width 10 at d=25 give wNear 0.5.
-            if (d <= so.NearMaxDistance) wNear = 1f;
-            else if (so.EnableCrossfade && so.CrossfadeWidth > 0f)
-                wNear = 1f - Mathf.Clamp01((d - so.NearMaxDistance) / so.CrossfadeWidth);
-        }
+        // Both weights are computed whichever bands exist, so a missing band can hand its weight to
+        // the other below.
+        // Near weight is 1 up to NearMaxDistance and then falls linearly over CrossfadeWidth.
+        // Example: NearMax 20 and width 10 at d=25 give wNear 0.5.
+        if (d <= so.NearMaxDistance) wNear = 1f;
+        else if (so.EnableCrossfade && so.CrossfadeWidth > 0f)
+            wNear = 1f - Mathf.Clamp01((d - so.NearMaxDistance) / so.CrossfadeWidth);
 
-        if (so.HasFar && d <= so.FarMaxDistance)
+        if (d <= so.FarMaxDistance)
         {
             // Far weight rises from 0 at FarMinDistance minus CrossfadeWidth to 1 at
             // FarMinDistance. Example: FarMin 30 and width 10 at d=25 give wFar 0.5.

@@ -30,6 +30,7 @@ public class SirenGenerator : MonoBehaviour
         // At 2 seconds and 44100 Hz this gives 88200 mono samples.
         int sampleCount = Mathf.FloorToInt(duration * sampleRate);
         float[] samples = new float[sampleCount];
+        float phase = 0f;
 
         for (int i = 0; i < sampleCount; i++)
         {
@@ -42,9 +43,9 @@ public class SirenGenerator : MonoBehaviour
             float envelope = Mathf.SmoothStep(0f, 1f, (float)i / sampleCount);
             envelope *= Mathf.SmoothStep(1f, 0f, (float)i / sampleCount); // fade-out
 
-            // The phase uses the instantaneous frequency times t rather than an accumulated phase,
-            // so the pitch actually heard sweeps faster than freq alone suggests.
-            samples[i] = Mathf.Sin(2f * Mathf.PI * freq * t) * envelope;
+            // The phase is accumulated sample by sample, so the pitch heard is freq itself.
+            phase += 2f * Mathf.PI * freq / sampleRate;
+            samples[i] = Mathf.Sin(phase) * envelope;
         }
 
         AudioClip clip = AudioClip.Create("SirenLoop", sampleCount, 1, sampleRate, false);

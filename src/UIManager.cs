@@ -54,8 +54,7 @@ public class UIManager : MonoBehaviour
         private set
         {
             _MenuOpen = value;
-            // This always passes true, even when value is false. CloseMenu sends false separately.
-            OnMenuStateChanged?.Invoke(true);
+            OnMenuStateChanged?.Invoke(value);
         }
     }
 
@@ -134,7 +133,6 @@ public class UIManager : MonoBehaviour
         lastMenu = currentMenu;
         CloseAllMenus();
         IsMenuOpen = false;
-        OnMenuStateChanged?.Invoke(false);
     }
 
     // Schließt das aktuelle Menü und öffnet das vorherige

@@ -201,6 +201,7 @@ public class VideoManager : MonoBehaviour
         }
 
         // Im Hintergrund laden
+        string loadedResolution = resolution;
         await fileManager.LoadAsync(reader =>
         {
             // Exakt in derselben Reihenfolge wie beim Schreiben:
@@ -211,7 +212,7 @@ public class VideoManager : MonoBehaviour
             brightness = reader.ReadSingle();
             gamma = reader.ReadSingle();
             fov = reader.ReadSingle();
-            resolution = reader.ReadString();
+            loadedResolution = reader.ReadString();
             quality = reader.ReadString();
         });
 
@@ -223,9 +224,7 @@ public class VideoManager : MonoBehaviour
         SetBrightness(brightness);
         SetGamma(gamma);
         SetFOV(fov);
-        // The field already holds the loaded string, so this returns early and the stored
-        // resolution is not applied.
-        SetResolution(resolution);
+        SetResolution(loadedResolution);
         SetQuality(quality);
     }
 

@@ -1,5 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI.GridLayoutGroup: an empty type, the game only names it in a `using static` (engine stand-in written for this project, not Unity's code).
-namespace UnityEngine.UI
-{
-    public class GridLayoutGroup { }
-}
+// Stand-in for Unity's UnityEngine.UI.GridLayoutGroup, empty: the game only names it in a `using static` (engine stand-in written for this project, not Unity's code).
+namespace UnityEngine.UI;
+
+public class GridLayoutGroup { }

@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine.VFX.VisualEffect component: nothing is simulated (engine stand-in written for this project, not Unity's code).
-namespace UnityEngine.VFX
-{
-    public class VisualEffect : Behaviour { }
-}
+namespace UnityEngine.VFX;
+
+public class VisualEffect : Behaviour { }

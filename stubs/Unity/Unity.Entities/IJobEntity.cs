@@ -1,9 +1,7 @@
-// Stand-in for Unity's Unity.Entities.IJobEntity and its Schedule/ScheduleParallel/Run, done by reflection (engine stand-in written for this project, not Unity's code).
+// Stand-in for Unity's Unity.Entities.IJobEntity and its ScheduleParallel, done by reflection (engine stand-in written for this project, not Unity's code).
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using Unity.Jobs;
 
 namespace Unity.Entities
@@ -14,106 +12,31 @@ namespace Unity.Entities
 
     public static class IJobEntityExtensions
     {
-        // The job runs at once, on this thread, over the world of the system being updated.
+        // The job runs at once, on this thread, over the world of the system being updated; `ref` components
+        // are written back after each call.
         public static JobHandle ScheduleParallel<T>(this T jobData, JobHandle dependsOn) where T : struct, IJobEntity
         {
-            dependsOn.Complete();
-            Execute(jobData);
-            return default;
-        }
-
-        public static JobHandle ScheduleParallel<T>(this T jobData) where T : struct, IJobEntity => ScheduleParallel(jobData, default);
-        public static JobHandle Schedule<T>(this T jobData, JobHandle dependsOn) where T : struct, IJobEntity => ScheduleParallel(jobData, dependsOn);
-        public static JobHandle Schedule<T>(this T jobData) where T : struct, IJobEntity => ScheduleParallel(jobData, default);
-        public static void Run<T>(this T jobData) where T : struct, IJobEntity => Execute(jobData);
-
-        enum Arg { Component, Entity, IndexInQuery }
-
-        sealed class Plan
-        {
-            public MethodInfo execute;
-            public Arg[] args;
-            public Type[] types;       // component type per argument (null for the others)
-            public bool[] writeBack;   // `ref` components
-            public Type[] all, none;
-        }
-
-        static readonly Dictionary<Type, Plan> plans = new Dictionary<Type, Plan>();
-
-        static Plan PlanFor(Type job)
-        {
-            lock (plans)
-            {
-                if (plans.TryGetValue(job, out var cached)) return cached;
-                var methods = job.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .Where(m => m.Name == "Execute").ToArray();
-                if (methods.Length != 1)
-                    throw new InvalidOperationException($"IJobEntity {job.Name} must declare exactly one Execute method.");
-                var ps = methods[0].GetParameters();
-                var p = new Plan
-                {
-                    execute = methods[0],
-                    args = new Arg[ps.Length],
-                    types = new Type[ps.Length],
-                    writeBack = new bool[ps.Length],
-                };
-                var all = new List<Type>();
-                for (int i = 0; i < ps.Length; i++)
-                {
-                    var t = ps[i].ParameterType.IsByRef ? ps[i].ParameterType.GetElementType() : ps[i].ParameterType;
-                    if (t == typeof(Entity)) p.args[i] = Arg.Entity;
-                    else if (t == typeof(int) && ps[i].IsDefined(typeof(EntityIndexInQueryAttribute), false)) p.args[i] = Arg.IndexInQuery;
-                    else if (t.IsValueType && typeof(IComponentData).IsAssignableFrom(t))
-                    {
-                        p.args[i] = Arg.Component;
-                        p.types[i] = t;
-                        p.writeBack[i] = ps[i].ParameterType.IsByRef && !ps[i].IsIn;
-                        if (!all.Contains(t)) all.Add(t);
-                    }
-                    else throw new InvalidOperationException($"IJobEntity {job.Name}.Execute: parameter '{ps[i].Name}' of type {t.Name} is not supported.");
-                }
-                foreach (WithAllAttribute a in job.GetCustomAttributes(typeof(WithAllAttribute), false))
-                    foreach (var t in a.Types) if (!all.Contains(t)) all.Add(t);
-                var none = new List<Type>();
-                foreach (WithNoneAttribute a in job.GetCustomAttributes(typeof(WithNoneAttribute), false))
-                    none.AddRange(a.Types);
-                p.all = all.ToArray();
-                p.none = none.ToArray();
-                return plans[job] = p;
-            }
-        }
-
-        static void Execute<T>(T jobData) where T : struct, IJobEntity
-        {
-            var state = SystemAPI.current ?? throw new InvalidOperationException(
-                $"IJobEntity {typeof(T).Name} can only be scheduled or run from inside a system's update.");
-            var plan = PlanFor(typeof(T));
-            var store = state.world.store;
-            var matches = store.Match(plan.all, plan.none);
+            var execute = typeof(T).GetMethod("Execute", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            var ps = execute.GetParameters();
+            var types = ps.Select(p => p.ParameterType.IsByRef ? p.ParameterType.GetElementType() : p.ParameterType).ToArray();
+            var isComponent = types.Select(typeof(IComponentData).IsAssignableFrom).ToArray();
+            var writeBack = ps.Select((p, i) => isComponent[i] && p.ParameterType.IsByRef && !p.IsIn).ToArray();
+            var all = types.Where(typeof(IComponentData).IsAssignableFrom)
+                .Concat(typeof(T).GetCustomAttributes<WithAllAttribute>().SelectMany(a => a.Types)).Distinct().ToArray();
+            var none = typeof(T).GetCustomAttributes<WithNoneAttribute>().SelectMany(a => a.Types).ToArray();
             object job = jobData;   // one box, so the job's own fields carry over from entity to entity
-            var values = new object[plan.args.Length];
-            for (int index = 0; index < matches.Count; index++)
+            var args = new object[ps.Length];
+            int index = 0;
+            foreach (var r in SystemAPI.current.world.store.Match(all, none))
             {
-                var r = matches[index];
-                if (!r.alive) continue;
-                for (int i = 0; i < values.Length; i++)
-                {
-                    switch (plan.args[i])
-                    {
-                        case Arg.Entity: values[i] = r.entity; break;
-                        case Arg.IndexInQuery: values[i] = index; break;
-                        default: values[i] = r.components[plan.types[i]]; break;
-                    }
-                }
-                try { plan.execute.Invoke(job, values); }
-                catch (TargetInvocationException e) when (e.InnerException != null)
-                {
-                    ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                }
-                for (int i = 0; i < values.Length; i++)
-                    if (plan.writeBack[i] && r.alive && r.components.ContainsKey(plan.types[i]))
-                        r.components[plan.types[i]] = values[i];
+                for (int i = 0; i < args.Length; i++)
+                    args[i] = isComponent[i] ? r.components[types[i]] : types[i] == typeof(Entity) ? (object)r.entity : index;
+                execute.Invoke(job, BindingFlags.DoNotWrapExceptions, null, args, null);
+                for (int i = 0; i < args.Length; i++)
+                    if (writeBack[i]) r.components[types[i]] = args[i];
+                index++;
             }
+            return default;
         }
     }
 }

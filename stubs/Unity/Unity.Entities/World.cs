@@ -1,196 +1,178 @@
-// Stand-in for Unity's Unity.Entities.World, its default world and SimulationSystemGroup (engine stand-in written for this project, not Unity's code).
+// Stand-in for Unity's Unity.Entities.World, SimulationSystemGroup, ISystem, SystemBase, SystemState, SystemAPI and TimeData (engine stand-in written for this project, not Unity's code).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Unity.Jobs;
 
 namespace Unity.Entities
 {
-    // Marks the one system group the stand-in world runs: every system updates in it, ordered by
+    // The one system group the stand-in world runs: every system updates in it, ordered by
     // UpdateBefore/UpdateAfter, and the end-simulation command buffer system plays back last.
-    public class SimulationSystemGroup
-    {
-        SimulationSystemGroup() { }
-    }
+    public class SimulationSystemGroup { }
 
     public class World : IDisposable
     {
-        sealed class SystemEntry
-        {
-            public Type type;
-            public SystemState state;
-            public ISystem unmanaged;   // the boxed struct, so its fields persist between calls
-            public SystemBase managed;
-            public bool requireMatching;
-        }
-
         static World defaultWorld;
 
         internal readonly EntityStore store = new EntityStore();
-        readonly List<SystemEntry> systems = new List<SystemEntry>();
-        double elapsed;
+        readonly List<(ISystem system, SystemState state)> systems = new List<(ISystem, SystemState)>();
 
-        public bool IsCreated => !store.disposed;
-        public EntityManager EntityManager => new EntityManager(store);
+        public bool IsCreated { get; private set; } = true;
+        public EntityManager EntityManager => new EntityManager { store = store };
         public TimeData Time { get; private set; }
 
-        World() { }
-
-        // Made on first use: every ISystem struct and SystemBase class of the loaded game assemblies (those
-        // that reference this stand-in), except [DisableAutoCreation] ones, plus the command buffer system.
+        // Made on first use: every ISystem struct and SystemBase class of the loaded game assemblies,
+        // ordered by UpdateBefore/UpdateAfter (else by full name), then the command buffer system.
         public static World DefaultGameObjectInjectionWorld
         {
             get
             {
-                if (defaultWorld == null || !defaultWorld.IsCreated)
+                if (defaultWorld == null)
                 {
                     defaultWorld = new World();
-                    defaultWorld.CreateSystems(DiscoverSystems());
+                    var left = GameTypes().Where(t => typeof(ISystem).IsAssignableFrom(t)).OrderBy(t => t.FullName, StringComparer.Ordinal).ToList();
+                    var order = new List<Type> { typeof(EndSimulationEntityCommandBufferSystem) };
+                    while (left.Count > 0)
+                    {
+                        var next = left.FirstOrDefault(t => !left.Any(o => RunsBefore(o, t))) ?? left[0];
+                        order.Add(next);
+                        left.Remove(next);
+                    }
+                    // The command buffer system is created first (its singleton exists for the others' OnCreate) and updates last.
+                    foreach (var t in order)
+                    {
+                        var s = ((ISystem)Activator.CreateInstance(t, true), new SystemState { world = defaultWorld });
+                        defaultWorld.Call(s, 0);
+                        defaultWorld.systems.Add(s);
+                    }
+                    defaultWorld.systems.Add(defaultWorld.systems[0]);
+                    defaultWorld.systems.RemoveAt(0);
                 }
                 return defaultWorld;
             }
         }
 
-        // Called by the player loop once per frame, after Update.
-        internal static void EngineUpdate()
-        {
-            if (defaultWorld != null && defaultWorld.IsCreated) defaultWorld.Update();
-        }
+        static bool RunsBefore(Type a, Type b) => a != b &&
+            (a.GetCustomAttributes<UpdateBeforeAttribute>().Any(x => x.SystemType == b) || b.GetCustomAttributes<UpdateAfterAttribute>().Any(x => x.SystemType == a));
 
-        // Called by Engine.Reset: the next access makes a fresh default world.
-        internal static void EngineReset()
-        {
-            defaultWorld?.Dispose();
-            defaultWorld = null;
-        }
-
-        static List<Type> DiscoverSystems()
+        // The non-abstract types of the loaded assemblies that reference this stand-in.
+        internal static IEnumerable<Type> GameTypes()
         {
             var standIn = typeof(World).Assembly;
-            string standInName = standIn.GetName().Name;
-            var found = new List<Type>();
-            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                if (asm == standIn || asm.IsDynamic || !asm.GetReferencedAssemblies().Any(n => n.Name == standInName)) continue;
-                Type[] types;
-                try { types = asm.GetTypes(); }
-                catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-                foreach (var t in types)
+            return AppDomain.CurrentDomain.GetAssemblies()
+                .Where(a => a != standIn && !a.IsDynamic && a.GetReferencedAssemblies().Any(n => n.Name == standIn.GetName().Name))
+                .SelectMany(a =>
                 {
-                    if (t.IsAbstract || t.ContainsGenericParameters || t.IsDefined(typeof(DisableAutoCreationAttribute), false)) continue;
-                    if ((t.IsValueType && typeof(ISystem).IsAssignableFrom(t)) || (t.IsClass && typeof(SystemBase).IsAssignableFrom(t)))
-                        found.Add(t);
-                }
-            }
-            return found;
+                    try { return a.GetTypes(); }
+                    catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); }
+                })
+                .Where(t => !t.IsAbstract && !t.IsInterface && !t.ContainsGenericParameters);
         }
 
-        // Orders by UpdateBefore/UpdateAfter among the given systems, otherwise by full type name.
-        static List<Type> Sort(List<Type> types)
-        {
-            var byName = types.Distinct().OrderBy(t => t.FullName, StringComparer.Ordinal).ToList();
-            var after = byName.ToDictionary(t => t, t => new HashSet<Type>());   // t runs after these
-            foreach (var t in byName)
-            {
-                foreach (UpdateBeforeAttribute a in t.GetCustomAttributes(typeof(UpdateBeforeAttribute), false))
-                    if (after.ContainsKey(a.SystemType) && a.SystemType != t) after[a.SystemType].Add(t);
-                foreach (UpdateAfterAttribute a in t.GetCustomAttributes(typeof(UpdateAfterAttribute), false))
-                    if (after.ContainsKey(a.SystemType) && a.SystemType != t) after[t].Add(a.SystemType);
-            }
-            var result = new List<Type>();
-            var left = new List<Type>(byName);
-            while (left.Count > 0)
-            {
-                var next = left.FirstOrDefault(t => after[t].All(result.Contains));
-                if (next == null)
-                {
-                    UnityEngine.Debug.LogError("Systems with circular UpdateBefore/UpdateAfter: " + string.Join(", ", left.Select(t => t.Name)));
-                    result.AddRange(left);
-                    break;
-                }
-                result.Add(next);
-                left.Remove(next);
-            }
-            return result;
-        }
+        // Called by the player loop once per frame, after Update.
+        internal static void EngineUpdate() => defaultWorld?.Update();
 
-        void CreateSystems(List<Type> types)
-        {
-            var entries = new List<SystemEntry> { NewEntry(typeof(EndSimulationEntityCommandBufferSystem)) };
-            foreach (var t in Sort(types)) entries.Add(NewEntry(t));
-            // The command buffer system is created first (its singleton exists for the others' OnCreate) and updates last.
-            foreach (var e in entries) Call(e, 0);
-            for (int i = 1; i < entries.Count; i++) systems.Add(entries[i]);
-            systems.Add(entries[0]);
-        }
-
-        SystemEntry NewEntry(Type t)
-        {
-            var e = new SystemEntry
-            {
-                type = t,
-                state = new SystemState(this),
-                requireMatching = t.IsDefined(typeof(RequireMatchingQueriesForUpdateAttribute), false),
-            };
-            if (t.IsValueType) e.unmanaged = (ISystem)Activator.CreateInstance(t);
-            else
-            {
-                e.managed = (SystemBase)Activator.CreateInstance(t, true);
-                e.managed.state = e.state;
-            }
-            return e;
-        }
+        // Called by Engine.Reset: the next access makes a fresh default world.
+        internal static void EngineReset() => defaultWorld?.Dispose();
 
         // phase: 0 create, 1 update, 2 destroy. An exception is logged and the world goes on, as in Unity.
-        void Call(SystemEntry e, int phase)
+        void Call((ISystem system, SystemState state) s, int phase)
         {
-            var outer = SystemAPI.current;
-            SystemAPI.current = e.state;
+            SystemAPI.current = s.state;
+            var state = s.state;
             try
             {
-                var s = e.state;
-                if (e.managed != null)
-                {
-                    if (phase == 0) e.managed.CallCreate();
-                    else if (phase == 1) e.managed.CallUpdate();
-                    else e.managed.CallDestroy();
-                }
-                else if (phase == 0) e.unmanaged.OnCreate(ref s);
-                else if (phase == 1) e.unmanaged.OnUpdate(ref s);
-                else e.unmanaged.OnDestroy(ref s);
+                if (phase == 0) s.system.OnCreate(ref state);
+                else if (phase == 1) s.system.OnUpdate(ref state);
+                else s.system.OnDestroy(ref state);
             }
-            catch (Exception ex) { UnityEngine.Debug.LogException(ex); }
-            finally { SystemAPI.current = outer; }
+            catch (Exception e) { UnityEngine.Debug.LogException(e); }
         }
 
         // One update of the simulation group: time advances by the frame's delta time, then each system
-        // whose conditions hold updates in order.
+        // whose RequireForUpdate components exist updates in order.
         public void Update()
         {
-            store.CheckAlive();
             float dt = UnityEngine.Time.deltaTime;
-            elapsed += dt;
-            Time = new TimeData(elapsed, dt);
-            foreach (var e in systems.ToList())
-            {
-                if (!IsCreated) return;
-                if (e.state.ShouldRun(e.requireMatching)) Call(e, 1);
-            }
+            Time = new TimeData { ElapsedTime = Time.ElapsedTime + dt, DeltaTime = dt };
+            foreach (var s in systems)
+                if (s.state.required.All(q => !q.IsEmpty)) Call(s, 1);
         }
 
-        public T GetExistingSystemManaged<T>() where T : SystemBase
-        {
-            foreach (var e in systems) if (e.managed is T t) return t;
-            return null;
-        }
+        public T GetExistingSystemManaged<T>() where T : SystemBase => systems.Select(s => s.system).OfType<T>().FirstOrDefault();
 
         public void Dispose()
         {
             if (!IsCreated) return;
+            IsCreated = false;
             for (int i = systems.Count - 1; i >= 0; i--) Call(systems[i], 2);
-            systems.Clear();
             store.Clear();
             if (defaultWorld == this) defaultWorld = null;
         }
+    }
+
+    // A system kept by the world (structs boxed, so their fields persist between calls) and called with its SystemState.
+    public interface ISystem
+    {
+        void OnCreate(ref SystemState state) { }
+        void OnUpdate(ref SystemState state) { }
+        void OnDestroy(ref SystemState state) { }
+    }
+
+    // A managed system: OnCreate once, OnUpdate per world update, OnDestroy at the end.
+    public abstract class SystemBase : ISystem
+    {
+        SystemState state;
+
+        public EntityManager EntityManager => state.EntityManager;
+
+        protected virtual void OnCreate() { }
+        protected abstract void OnUpdate();
+        protected virtual void OnDestroy() { }
+
+        protected internal EntityQuery GetEntityQuery(params ComponentType[] componentTypes) => state.GetEntityQuery(componentTypes);
+
+        void ISystem.OnCreate(ref SystemState s) { state = s; OnCreate(); }
+        void ISystem.OnUpdate(ref SystemState s) => OnUpdate();
+        void ISystem.OnDestroy(ref SystemState s) => OnDestroy();
+    }
+
+    public struct TimeData
+    {
+        public double ElapsedTime;
+        public float DeltaTime;
+    }
+
+    public struct WorldUnmanaged
+    {
+        internal World world;
+        public TimeData Time => world.Time;
+    }
+
+    // One per system: its world and the components it requires to update.
+    public sealed class SystemState
+    {
+        internal World world;
+        internal readonly List<EntityQuery> required = new List<EntityQuery>();
+
+        public WorldUnmanaged WorldUnmanaged => new WorldUnmanaged { world = world };
+        public EntityManager EntityManager => world.EntityManager;
+        public JobHandle Dependency { get; set; }
+
+        public ComponentLookup<T> GetComponentLookup<T>(bool isReadOnly = false) where T : struct, IComponentData => new ComponentLookup<T>(world.store);
+        public EntityQuery GetEntityQuery(params ComponentType[] componentTypes) => new EntityQuery(world.store, componentTypes);
+
+        // The system skips its updates while no (non-prefab) entity has a T.
+        public void RequireForUpdate<T>() where T : struct, IComponentData => required.Add(GetEntityQuery(typeof(T)));
+    }
+
+    // Acts on the world of the system that is being created or updated (the world sets it before each call).
+    public static class SystemAPI
+    {
+        internal static SystemState current;
+
+        public static TimeData Time => current.world.Time;
+        public static T GetSingleton<T>() where T : struct, IComponentData => current.GetEntityQuery(typeof(T)).GetSingleton<T>();
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's Unity.Scenes.SubScene (engine stand-in written for this project, not Unity's code).
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Unity.Entities;
 using UnityEngine;
@@ -12,17 +11,14 @@ namespace Unity.Scenes
     // the entities it made go too, and so do the instances made from them.
     public class SubScene : MonoBehaviour
     {
-        [NonSerialized] bool baked;
         [NonSerialized] World world;
 
         void OnEnable()
         {
-            if (baked) return;
-            baked = true;
+            if (world != null) return;
             world = World.DefaultGameObjectInjectionWorld;
             var children = transform.children.Select(c => c.gameObject).ToList();
-            var objects = new List<GameObject>();
-            foreach (var child in children) objects.AddRange(child.SelfAndDescendants(false));
+            var objects = children.SelectMany(c => c.SelfAndDescendants(false)).ToList();
             // Dormant first, so components that OnValidate adds are not woken either.
             foreach (var child in children) child.dormant = true;
             BakingSession.Bake(world, this, objects);
@@ -30,9 +26,9 @@ namespace Unity.Scenes
 
         void OnDestroy()
         {
-            if (world == null || !world.IsCreated) return;
-            foreach (var r in world.store.All())
-                if (r.owner == (object)this) world.store.Destroy(r.entity);
+            if (world?.IsCreated == true)
+                foreach (var r in world.store.ordered.ToList())
+                    if (r.owner == (object)this) world.store.Destroy(r.entity);
         }
     }
 }

@@ -1,73 +1,47 @@
-// Stand-in for Unity's Addressables loading by label (UnityEngine.AddressableAssets: Addressables, AssetLabelReference, InvalidKeyException); assets are registered in memory (engine stand-in written for this project, not Unity's code).
+// Stand-in for Unity's Addressables loading by label and AssetLabelReference (UnityEngine.AddressableAssets); assets are registered in memory (engine stand-in written for this project, not Unity's code).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.ResourceManagement.AsyncOperations;
 
-namespace UnityEngine.AddressableAssets
+namespace UnityEngine.AddressableAssets;
+
+[Serializable]
+public class AssetLabelReference
 {
-    [Serializable]
-    public class AssetLabelReference
-    {
-        [SerializeField] string m_LabelString;
+    public string labelString;
+}
 
-        public string labelString { get => m_LabelString; set => m_LabelString = value; }
-        public object RuntimeKey => m_LabelString ??= string.Empty;
+public static class Addressables
+{
+    static readonly Dictionary<string, List<Object>> labels = new();
+
+    // Stand-in only: puts an asset under a label, as the Addressables groups would.
+    public static void Register(string label, Object asset)
+    {
+        if (!labels.TryGetValue(label, out var list)) labels[label] = list = new();
+        if (!list.Contains(asset)) list.Add(asset);
     }
 
-    public class InvalidKeyException : Exception
-    {
-        public object Key { get; }
-        public Type Type { get; }
-        public InvalidKeyException(object key, Type type)
-            : base($"No Location found for Key={key}, Type={type}") { Key = key; Type = type; }
-    }
+    internal static void EngineReset() => labels.Clear();
 
-    public static class Addressables
+    // Loads every asset of type T under the label (a string or an AssetLabelReference) on the next frame; fails when there is none.
+    public static AsyncOperationHandle<IList<T>> LoadAssetsAsync<T>(object key, Action<T> callback)
     {
-        static readonly Dictionary<string, List<Object>> labels = new Dictionary<string, List<Object>>();
-
-        // Stand-in only: puts an asset under a label, as the Addressables groups would.
-        public static void Register(string label, Object asset)
+        var op = new Operation<IList<T>>();
+        if (key is AssetLabelReference r) key = r.labelString ?? "";
+        Engine.Post(() =>
         {
-            if (string.IsNullOrEmpty(label)) throw new ArgumentException("A label is needed.", nameof(label));
-            if (ReferenceEquals(asset, null)) throw new ArgumentNullException(nameof(asset));
-            lock (labels)
+            var found = key is string label && labels.TryGetValue(label, out var list) ? list.Where(a => a != null).OfType<T>().ToList() : new List<T>();
+            if (found.Count == 0)
             {
-                if (!labels.TryGetValue(label, out var list)) labels[label] = list = new List<Object>();
-                if (!list.Contains(asset)) list.Add(asset);
+                Debug.LogError($"UnityEngine.AddressableAssets.InvalidKeyException: No Location found for Key={key}, Type={typeof(T)}");
+                op.Finish(default, AsyncOperationStatus.Failed);
+                return;
             }
-        }
-
-        internal static void EngineReset()
-        {
-            lock (labels) labels.Clear();
-        }
-
-        // Loads every asset of type T under the label (a string or an AssetLabelReference); completes on the next frame.
-        public static AsyncOperationHandle<IList<T>> LoadAssetsAsync<T>(object key, Action<T> callback)
-        {
-            var op = new AsyncOperation<IList<T>>();
-            object runtimeKey = key is AssetLabelReference r ? r.RuntimeKey : key;
-            Engine.Post(() =>
-            {
-                List<T> found = null;
-                if (runtimeKey is string label)
-                    lock (labels)
-                        if (labels.TryGetValue(label, out var list))
-                            found = list.Where(a => a != null).OfType<T>().ToList();
-                if (found == null || found.Count == 0)
-                {
-                    var e = new InvalidKeyException(runtimeKey, typeof(T));
-                    Debug.LogError($"{e.GetType().FullName}: {e.Message}");
-                    op.Finish(default, AsyncOperationStatus.Failed, e);
-                    return;
-                }
-                if (callback != null)
-                    foreach (var asset in found) callback(asset);
-                op.Finish(found, AsyncOperationStatus.Succeeded, null);
-            });
-            return new AsyncOperationHandle<IList<T>>(op);
-        }
+            if (callback != null) found.ForEach(callback);
+            op.Finish(found, AsyncOperationStatus.Succeeded);
+        });
+        return new(op);
     }
 }

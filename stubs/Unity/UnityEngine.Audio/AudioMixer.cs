@@ -1,38 +1,21 @@
-// Stand-in for Unity's UnityEngine.Audio.AudioMixer and AudioMixerGroup: exposed float parameters stored by name (engine stand-in written for this project, not Unity's code).
-using System;
+// Stand-in for Unity's AudioMixer and AudioMixerGroup (UnityEngine.Audio): exposed float parameters stored by name (engine stand-in written for this project, not Unity's code).
 using System.Collections.Generic;
 
-namespace UnityEngine.Audio
+namespace UnityEngine.Audio;
+
+public class AudioMixer : Object
 {
-    public class AudioMixer : Object
-    {
-        [NonSerialized] readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
+    readonly Dictionary<string, float> parameters = new();
 
-        public AudioMixer() { }
-        public AudioMixer(string name) { this.name = name; }
+    public AudioMixer(string name) { this.name = name; }
 
-        public bool SetFloat(string name, float value)
-        {
-            if (name == null) return false;
-            parameters[name] = value;
-            return true;
-        }
+    public bool SetFloat(string name, float value) { parameters[name] = value; return true; }
+    public bool GetFloat(string name, out float value) => parameters.TryGetValue(name, out value);
+}
 
-        public bool GetFloat(string name, out float value)
-        {
-            value = 0f;
-            return name != null && parameters.TryGetValue(name, out value);
-        }
-    }
+public class AudioMixerGroup : Object
+{
+    public AudioMixer audioMixer { get; }
 
-    public class AudioMixerGroup : Object
-    {
-        public AudioMixer audioMixer { get; }
-
-        public AudioMixerGroup(AudioMixer mixer, string name)
-        {
-            audioMixer = mixer;
-            this.name = name;
-        }
-    }
+    public AudioMixerGroup(AudioMixer mixer, string name) { audioMixer = mixer; this.name = name; }
 }

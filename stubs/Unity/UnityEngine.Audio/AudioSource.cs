@@ -1,130 +1,113 @@
-// Stand-in for Unity's UnityEngine.AudioSource and AudioRolloffMode: playback timed on AudioSettings.dspTime, no sound output (engine stand-in written for this project, not Unity's code).
+// Stand-in for Unity's AudioClip (a buffer of interleaved PCM samples), AudioSource (playback timed on AudioSettings.dspTime, no sound output), AudioRolloffMode, AudioListener, AudioLowPassFilter and AudioSettings (engine stand-in written for this project, not Unity's code).
 using System;
-using System.Collections.Generic;
 using UnityEngine.Audio;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public sealed class AudioClip : Object
 {
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+    float[] data;
 
-    public class AudioSource : Behaviour
+    public int samples { get; private set; }
+    public int channels { get; private set; }
+    public int frequency { get; private set; }
+    public float length => (float)samples / frequency;
+
+    AudioClip() { }
+
+    public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        => new() { name = name, samples = lengthSamples, channels = channels, frequency = frequency, data = new float[lengthSamples * channels] };
+
+    // offsetSamples counts sample frames; the data is interleaved by channel. Reading or writing past the end wraps to the start.
+    public bool SetData(float[] data, int offsetSamples)
     {
-        AudioClip m_Clip;
-        float m_Volume = 1f;
-        float m_Pitch = 1f;
-        public bool loop;
-        public bool playOnAwake = true;
-        public float spatialBlend;
-        public float minDistance = 1f;
-        public float maxDistance = 500f;
-        public float dopplerLevel = 1f;
-        public float spread;
-        public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
-        public AudioMixerGroup outputAudioMixerGroup;
+        for (int i = 0; i < Math.Min(data.Length, this.data.Length); i++) this.data[(offsetSamples * channels + i) % this.data.Length] = data[i];
+        return true;
+    }
 
-        [NonSerialized] bool mainPlaying;
-        [NonSerialized] double mainEnd;
-        [NonSerialized] readonly List<double> oneShotEnds = new List<double>();
-        [NonSerialized] bool wasLive;
+    public bool GetData(float[] data, int offsetSamples)
+    {
+        for (int i = 0; i < data.Length; i++) data[i] = this.data[(offsetSamples * channels + i) % this.data.Length];
+        return true;
+    }
+}
 
-        // Stand-in only: what this source was last asked to play (Play, PlayScheduled or PlayOneShot) and how often.
-        [NonSerialized] AudioClip m_LastPlayedClip;
-        [NonSerialized] int m_PlayCount;
-        public AudioClip lastPlayedClip => m_LastPlayedClip;
-        public int playCount => m_PlayCount;
+public enum AudioRolloffMode { Logarithmic, Linear, Custom }
 
-        public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
-        public float pitch { get => m_Pitch; set => m_Pitch = Mathf.Clamp(value, -3f, 3f); }
+public class AudioSource : Behaviour
+{
+    AudioClip m_Clip;
+    float m_Volume = 1f;
+    public float pitch = 1f, spatialBlend, minDistance = 1f, maxDistance = 500f, dopplerLevel = 1f, spread;
+    public bool loop, playOnAwake = true;
+    public AudioRolloffMode rolloffMode;
+    public AudioMixerGroup outputAudioMixerGroup;
 
-        public AudioClip clip
+    // The main clip plays until mainEnd (or on, when looping); one-shots until the last of them ends.
+    [NonSerialized] bool playing, wasLive;
+    [NonSerialized] double mainEnd, oneShotEnd;
+
+    // Stand-in only: what this source was last asked to play (Play, PlayScheduled or PlayOneShot) and how often.
+    [field: NonSerialized] public AudioClip lastPlayedClip { get; private set; }
+    [field: NonSerialized] public int playCount { get; private set; }
+
+    public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
+
+    // Changing the clip stops the current playback.
+    public AudioClip clip
+    {
+        get => m_Clip;
+        set
         {
-            get => m_Clip;
-            set
-            {
-                if (ReferenceEquals(m_Clip, value)) return;
-                m_Clip = value;
-                mainPlaying = false;   // changing the clip stops the current playback
-            }
-        }
-
-        public bool isPlaying
-        {
-            get
-            {
-                if (!isActiveAndEnabled) return false;
-                double now = AudioSettings.dspTime;
-                if (mainPlaying && (loop || now < mainEnd)) return true;
-                foreach (var end in oneShotEnds) if (now < end) return true;
-                return false;
-            }
-        }
-
-        static double Duration(AudioClip c, float pitch)
-            => Math.Abs(pitch) < 1e-6f ? double.PositiveInfinity : c.length / Math.Abs((double)pitch);
-
-        public void Play() => PlayScheduled(AudioSettings.dspTime);
-
-        public void PlayScheduled(double time)
-        {
-            if (!CanPlay("Play")) return;
-            if (m_Clip == null) return;
-            double start = Math.Max(time, AudioSettings.dspTime);
-            mainPlaying = true;
-            mainEnd = start + Duration(m_Clip, pitch);
-            m_LastPlayedClip = m_Clip;
-            m_PlayCount++;
-        }
-
-        public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-            if (clip == null)
-            {
-                Debug.LogError("PlayOneShot was called with a null AudioClip.");
-                return;
-            }
-            if (!CanPlay("PlayOneShot")) return;
-            double now = AudioSettings.dspTime;
-            oneShotEnds.RemoveAll(e => e <= now);
-            oneShotEnds.Add(now + Duration(clip, pitch));
-            m_LastPlayedClip = clip;
-            m_PlayCount++;
-        }
-
-        public void Stop()
-        {
-            mainPlaying = false;
-            oneShotEnds.Clear();
-        }
-
-        bool CanPlay(string what)
-        {
-            if (isActiveAndEnabled) return true;
-            Debug.LogWarning($"Can not {what}: the AudioSource on '{name}' is disabled or its GameObject is inactive.");
-            return false;
-        }
-
-        // Enabling starts the clip when playOnAwake is set; disabling stops playback.
-        internal override void OnEnabledChanged()
-        {
-            bool live = isActiveAndEnabled && !gameObject.IsDormant && !Engine.Suppressed;
-            if (live == wasLive) return;
-            wasLive = live;
-            if (!live) Stop();
-            else if (playOnAwake && m_Clip != null) Play();
+            if (!ReferenceEquals(m_Clip, value)) playing = false;
+            m_Clip = value;
         }
     }
 
-    public class AudioListener : Behaviour { }
+    public bool isPlaying => isActiveAndEnabled && (playing && (loop || AudioSettings.dspTime < mainEnd) || AudioSettings.dspTime < oneShotEnd);
 
-    public class AudioLowPassFilter : Behaviour
+    double End(AudioClip c, double start) => start + (Math.Abs(pitch) < 1e-6f ? double.PositiveInfinity : c.length / Math.Abs((double)pitch));
+
+    public void Play() => PlayScheduled(AudioSettings.dspTime);
+
+    public void PlayScheduled(double time)
     {
-        public float cutoffFrequency = 5000f;
+        if (!isActiveAndEnabled || m_Clip == null) return;
+        playing = true;
+        mainEnd = End(m_Clip, Math.Max(time, AudioSettings.dspTime));
+        Played(m_Clip);
     }
 
-    public static class AudioSettings
+    public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
     {
-        public static double dspTime => Time.realtimeSinceStartupAsDouble;
+        if (!isActiveAndEnabled || clip == null) return;
+        oneShotEnd = Math.Max(oneShotEnd, End(clip, AudioSettings.dspTime));
+        Played(clip);
     }
+
+    void Played(AudioClip c) => (lastPlayedClip, playCount) = (c, playCount + 1);
+
+    public void Stop() => (playing, oneShotEnd) = (false, 0);
+
+    // Enabling starts the clip when playOnAwake is set; disabling stops playback.
+    internal override void OnEnabledChanged()
+    {
+        bool live = isActiveAndEnabled && !gameObject.IsDormant && !Engine.Suppressed;
+        if (live == wasLive) return;
+        wasLive = live;
+        if (!live) Stop();
+        else if (playOnAwake) Play();
+    }
+}
+
+public class AudioListener : Behaviour { }
+
+public class AudioLowPassFilter : Behaviour
+{
+    public float cutoffFrequency = 5000f;
+}
+
+public static class AudioSettings
+{
+    public static double dspTime => Time.realtimeSinceStartupAsDouble;
 }

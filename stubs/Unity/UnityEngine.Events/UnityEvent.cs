@@ -21,7 +21,6 @@ namespace UnityEngine.Events
         [NonSerialized] internal List<Delegate> runtimeCalls = new List<Delegate>();
 
         public int GetPersistentEventCount() => persistentCalls.Count;
-        public void RemoveAllListeners() => runtimeCalls.Clear();
 
         protected void Add(Delegate d) => runtimeCalls.Add(d);
         protected void Remove(Delegate d) => runtimeCalls.Remove(d);

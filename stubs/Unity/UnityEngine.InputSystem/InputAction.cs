@@ -1,7 +1,8 @@
-// Stand-in for Unity's UnityEngine.InputSystem.InputAction, its phases and its callback context (engine stand-in written for this project, not Unity's code).
+// Stand-in for Unity's UnityEngine.InputSystem.InputAction, its callback context and InputBinding (engine stand-in written for this project, not Unity's code).
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace UnityEngine.InputSystem
 {
@@ -11,20 +12,15 @@ namespace UnityEngine.InputSystem
 
     public sealed class InputAction
     {
-        internal readonly List<int> bindingIndices = new List<int>();   // into actionMap.bindingArray, in file order
-        object value;
+        internal readonly List<int> bindingIndices = new List<int>();   // into actionMap.bindingArray
 
         public string name { get; internal set; }
         public InputActionType type { get; internal set; }
-        public Guid id { get; internal set; }
-        public string expectedControlType { get; internal set; }
         public InputActionMap actionMap { get; internal set; }
         public bool enabled { get; private set; }
-        public InputActionPhase phase { get; private set; } = InputActionPhase.Disabled;
+        public InputActionPhase phase { get; private set; }
 
-        public event Action<CallbackContext> started;
-        public event Action<CallbackContext> performed;
-        public event Action<CallbackContext> canceled;
+        public event Action<CallbackContext> started, performed, canceled;
 
         public IReadOnlyList<InputBinding> bindings => bindingIndices.Select(i => actionMap.bindingArray[i]).ToArray();
 
@@ -33,133 +29,106 @@ namespace UnityEngine.InputSystem
             if (enabled) return;
             enabled = true;
             phase = InputActionPhase.Waiting;
-            InputSystem.Register(this);
+            InputSystem.enabledActions.Add(this);
         }
 
         /// <summary>An action in progress is canceled first, as in Unity.</summary>
         public void Disable()
         {
             if (!enabled) return;
-            if (inProgress) Trigger(InputActionPhase.Canceled, null);
-            enabled = false;
-            phase = InputActionPhase.Disabled;
-            value = null;
-            InputSystem.Unregister(this);
+            Release();
+            ResetSilently();
+            InputSystem.enabledActions.Remove(this);
         }
 
-        public TValue ReadValue<TValue>() where TValue : struct => CallbackContext.Convert<TValue>(value);
+        public void ApplyBindingOverride(int bindingIndex, string path) => actionMap.bindingArray[bindingIndices[bindingIndex]].overridePath = path;
 
-        public void ApplyBindingOverride(int bindingIndex, string path)
-        {
-            if (bindingIndex < 0 || bindingIndex >= bindingIndices.Count)
-                throw new ArgumentOutOfRangeException(nameof(bindingIndex), $"Binding index {bindingIndex} is out of range for action '{this}' with {bindingIndices.Count} bindings");
-            actionMap.bindingArray[bindingIndices[bindingIndex]].overridePath = path;
-        }
-
-        /// <summary>Sets bindingOverride.overridePath on every binding of this action that the mask's set fields match.</summary>
-        public void ApplyBindingOverride(InputBinding bindingOverride)
+        /// <summary>Sets the override on every binding of this action that the mask's set fields (path, name, groups) match.</summary>
+        public void ApplyBindingOverride(InputBinding mask)
         {
             foreach (int i in bindingIndices)
-                if (bindingOverride.Matches(actionMap.bindingArray[i]))
-                    actionMap.bindingArray[i].overridePath = bindingOverride.overridePath;
+            {
+                ref var b = ref actionMap.bindingArray[i];
+                if ((mask.path ?? b.path) == b.path && (mask.name ?? b.name) == b.name && (mask.groups ?? b.groups) == b.groups)
+                    b.overridePath = mask.overridePath;
+            }
         }
 
-        public void RemoveAllBindingOverrides()
-        {
-            foreach (int i in bindingIndices) actionMap.bindingArray[i].overridePath = null;
-        }
-
-        internal void ResetSilently()
-        {
-            enabled = false;
-            phase = InputActionPhase.Disabled;
-            value = null;
-        }
+        internal void ResetSilently() { enabled = false; phase = InputActionPhase.Disabled; }
 
         internal bool inProgress => phase == InputActionPhase.Started || phase == InputActionPhase.Performed;
 
         /// <summary>An actuation: started (unless already in progress or a pass-through action), then performed.</summary>
-        internal void Actuate(object newValue)
+        internal void Actuate(object value)
         {
             if (!enabled) return;
-            if (type != InputActionType.PassThrough && !inProgress) Trigger(InputActionPhase.Started, newValue);
-            if (enabled) Trigger(InputActionPhase.Performed, newValue);
+            if (type != InputActionType.PassThrough && !inProgress) Trigger(InputActionPhase.Started, started, value);
+            if (enabled) Trigger(InputActionPhase.Performed, performed, value);
         }
 
         internal void Release()
         {
-            if (enabled && inProgress) Trigger(InputActionPhase.Canceled, null);
+            if (!inProgress) return;
+            Trigger(InputActionPhase.Canceled, canceled, null);
+            if (phase == InputActionPhase.Canceled) phase = enabled ? InputActionPhase.Waiting : InputActionPhase.Disabled;
         }
 
-        /// <summary>Sets the phase and value, then calls the phase's callbacks; an exception in one is logged, as Unity does.</summary>
-        void Trigger(InputActionPhase newPhase, object newValue)
+        // An exception in a callback is logged and the others still run, as Unity does.
+        void Trigger(InputActionPhase newPhase, Action<CallbackContext> handlers, object value)
         {
             phase = newPhase;
-            value = newValue;
-            var handlers = newPhase switch
+            var context = new CallbackContext { action = this, phase = newPhase, value = value };
+            foreach (Action<CallbackContext> h in handlers?.GetInvocationList() ?? Array.Empty<Delegate>())
             {
-                InputActionPhase.Started => started,
-                InputActionPhase.Performed => performed,
-                _ => canceled
-            };
-            var context = new CallbackContext(this, newPhase, newValue);
-            if (handlers != null)
-            {
-                foreach (Action<CallbackContext> h in handlers.GetInvocationList())
-                {
-                    try { h(context); }
-                    catch (Exception e)
-                    {
-                        Debug.LogException(e);
-                        Debug.LogError($"{e.GetType().Name} while executing '{newPhase.ToString().ToLowerInvariant()}' callbacks of '{this}'");
-                    }
-                }
+                try { h(context); }
+                catch (Exception e) { Debug.LogException(e); }
             }
-            if (newPhase == InputActionPhase.Canceled && phase == InputActionPhase.Canceled)
-                phase = enabled ? InputActionPhase.Waiting : InputActionPhase.Disabled;
         }
 
-        public override string ToString() => actionMap != null ? $"{actionMap.name}/{name}" : name;
+        public override string ToString() => $"{actionMap?.name}/{name}";
 
         public struct CallbackContext
         {
-            readonly object value;
+            internal object value;   // a float for buttons and axes, a Vector2 for 2D values, none after a cancel
 
-            internal CallbackContext(InputAction action, InputActionPhase phase, object value)
-            {
-                this.action = action;
-                this.phase = phase;
-                this.value = value;
-            }
-
-            public InputAction action { get; }
-            public InputActionPhase phase { get; }
+            public InputAction action { get; internal set; }
+            public InputActionPhase phase { get; internal set; }
             public bool started => phase == InputActionPhase.Started;
             public bool performed => phase == InputActionPhase.Performed;
             public bool canceled => phase == InputActionPhase.Canceled;
 
-            public TValue ReadValue<TValue>() where TValue : struct => Convert<TValue>(value);
-
-            /// <summary>
-            /// The stored value (a float for buttons and axes, a Vector2 for 2D values, none after a cancel) read as
-            /// TValue: a float read as Vector2 is (v, 0), a Vector2 read as float is its x; never throws.
-            /// </summary>
-            internal static TValue Convert<TValue>(object stored) where TValue : struct
+            /// <summary>A float read as Vector2 is (v, 0), a Vector2 read as float is its x; never throws.</summary>
+            public TValue ReadValue<TValue>() where TValue : struct
             {
-                if (stored == null) return default;
-                if (stored is TValue same) return same;
-                float f = stored is Vector2 v2 ? v2.x : stored is bool b ? (b ? 1f : 0f) : stored is IConvertible c ? c.ToSingle(null) : 0f;
-                object result = null;
-                var t = typeof(TValue);
-                if (t == typeof(float)) result = f;
-                else if (t == typeof(Vector2)) result = new Vector2(f, 0f);
-                else if (t == typeof(bool)) result = stored is Vector2 v ? v.sqrMagnitude > 0f : f != 0f;
-                else if (t == typeof(int)) result = (int)f;
-                else if (t == typeof(double)) result = (double)f;
+                if (value is TValue same) return same;
+                float f = value is Vector2 v ? v.x : value is float x ? x : 0f;
+                object result = typeof(TValue) == typeof(Vector2) ? new Vector2(f, 0f)
+                    : typeof(TValue) == typeof(bool) ? (value is Vector2 v2 ? v2.sqrMagnitude > 0f : f != 0f)
+                    : f;
                 return result is TValue r ? r : default;
             }
+        }
+    }
 
-            public override string ToString() => $"{{ action={action} phase={phase} value={value} }}";
+    public struct InputBinding
+    {
+        public string name, path, overridePath, groups, action;
+        public bool isComposite, isPartOfComposite;
+
+        // Where the binding sits in its map, so a composite can name its parts.
+        internal InputActionMap map;
+        internal int mapIndex;
+
+        public string effectivePath => overridePath ?? path;
+
+        /// <summary>A readable name of the effective path ("&lt;Keyboard&gt;/leftShift" gives "Left Shift"); a composite joins its parts with "/".</summary>
+        public string ToDisplayString()
+        {
+            if (isComposite && map != null)
+                return string.Join("/", map.bindingArray.Skip(mapIndex + 1).TakeWhile(b => b.isPartOfComposite).Select(b => b.ToDisplayString()));
+            // The device ("<Keyboard>") is left out; each control word starts with a capital.
+            var words = (effectivePath ?? "").Split('/').Skip(1).Select(w => Regex.Replace(w, "(?<=[a-z])(?=[A-Z])", " "));
+            return string.Join(" ", words.Select(w => w.Length == 0 ? w : char.ToUpperInvariant(w[0]) + w.Substring(1)));
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.InputSystem.InputSystem: the devices that the example's typed commands stand for (engine stand-in written for this project, not Unity's code).
+// Stand-in for Unity's UnityEngine.InputSystem.InputSystem (the devices that the example's typed commands stand for), Mouse and interactive rebinding (engine stand-in written for this project, not Unity's code).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,137 +6,126 @@ using static UnityEngine.InputSystem.InputActionRebindingExtensions;
 
 namespace UnityEngine.InputSystem
 {
-    /// <summary>
-    /// The keyboard and mouse of the stand-in. Call on the main thread (the player loop's thread). Each method returns
-    /// how many actions (or rebinds) took the input; a disabled action takes none.
-    /// </summary>
+    /// <summary>The keyboard and mouse of the stand-in. Each method returns how many enabled actions (or rebinds) took the input.</summary>
     public static class InputSystem
     {
-        static readonly List<InputAction> enabledActions = new List<InputAction>();
-        static readonly List<RebindingOperation> rebinds = new List<RebindingOperation>();
+        internal static readonly List<InputAction> enabledActions = new List<InputAction>();
+        internal static readonly List<RebindingOperation> rebinds = new List<RebindingOperation>();
 
-        internal static void Register(InputAction action) { if (!enabledActions.Contains(action)) enabledActions.Add(action); }
-        internal static void Unregister(InputAction action) => enabledActions.Remove(action);
-        internal static void AddRebind(RebindingOperation op) { if (!rebinds.Contains(op)) rebinds.Add(op); }
-        internal static void RemoveRebind(RebindingOperation op) => rebinds.Remove(op);
+        static int Each(Func<InputAction, bool> match, Action<InputAction> act)
+        {
+            var targets = enabledActions.Where(match).ToList();
+            targets.ForEach(act);
+            return targets.Count;
+        }
 
-        static List<InputAction> Enabled(Func<InputAction, bool> match) => enabledActions.Where(match).ToList();
-
-        static bool Named(InputAction a, string actionName)
-            => string.Equals(a.name, actionName, StringComparison.OrdinalIgnoreCase)
-               || string.Equals(a.ToString(), actionName, StringComparison.OrdinalIgnoreCase);
-
-        /// <summary>The enabled actions of that name (or "Map/Action") go started, then performed with the value:
+        /// <summary>The actions of that name (or "Map/Action") go started, then performed with the value:
         /// no numbers = a button value 1, one number = a float, two = a Vector2.</summary>
         public static int PressAction(string actionName, params float[] values)
         {
-            values ??= Array.Empty<float>();
-            if (values.Length > 2) throw new ArgumentException("An action takes at most two numbers (a Vector2).", nameof(values));
             object value = values.Length switch { 0 => 1f, 1 => values[0], _ => new Vector2(values[0], values[1]) };
-            var targets = Enabled(a => Named(a, actionName));
-            foreach (var a in targets) a.Actuate(value);
-            return targets.Count;
+            return Each(a => a.name == actionName || a.ToString() == actionName, a => a.Actuate(value));
         }
 
-        /// <summary>The enabled actions of that name that are in progress are canceled (their value goes back to default).</summary>
+        /// <summary>The actions of that name that are in progress are canceled.</summary>
         public static int ReleaseAction(string actionName)
-        {
-            var targets = Enabled(a => Named(a, actionName) && a.inProgress);
-            foreach (var a in targets) a.Release();
-            return targets.Count;
-        }
+            => Each(a => (a.name == actionName || a.ToString() == actionName) && a.inProgress, a => a.Release());
 
         /// <summary>
-        /// A control such as "&lt;Keyboard&gt;/k" is pressed and released. It completes the pending interactive rebinds
-        /// (the path becomes the target binding's override); with none pending, the enabled actions with a binding whose
-        /// effective path is that path go started, performed (a composite part gives its direction) and canceled.
+        /// A control such as "&lt;Keyboard&gt;/k" is pressed and released. It completes the pending interactive rebinds;
+        /// with none pending, the actions with a binding of that effective path go started, performed (a composite part
+        /// gives its direction) and canceled.
         /// </summary>
         public static int PressControl(string path)
         {
-            if (string.IsNullOrWhiteSpace(path)) throw new ArgumentException("A control path is needed.", nameof(path));
-            path = path.Trim();
-            if (rebinds.Count > 0)
+            var ops = rebinds.ToList();
+            foreach (var op in ops)
             {
-                var ops = rebinds.ToList();
-                foreach (var op in ops)
-                {
-                    try { op.Complete(path); }
-                    catch (Exception e) { Debug.LogException(e); }
-                }
-                return ops.Count;
+                try { op.Complete(path); }
+                catch (Exception e) { Debug.LogException(e); }
             }
-            var pressed = new List<(InputAction action, object value)>();
-            foreach (var a in enabledActions)
-            {
-                var map = a.actionMap.bindingArray;
-                foreach (int i in a.bindingIndices)
+            if (ops.Count > 0) return ops.Count;
+            var pressed = enabledActions.Select(a => (a, b: a.bindings.FirstOrDefault(b => !b.isComposite && b.effectivePath == path)))
+                .Where(p => p.b.path != null).ToList();
+            foreach (var (a, b) in pressed)
+                a.Actuate(!b.isPartOfComposite ? 1f : b.name switch
                 {
-                    if (map[i].isComposite || !string.Equals(map[i].effectivePath, path, StringComparison.OrdinalIgnoreCase)) continue;
-                    pressed.Add((a, ValueOf(map, i)));
-                    break;
-                }
-            }
-            foreach (var (a, v) in pressed) a.Actuate(v);
+                    "negative" => -1f,
+                    "up" => new Vector2(0f, 1f),
+                    "down" => new Vector2(0f, -1f),
+                    "left" => new Vector2(-1f, 0f),
+                    "right" => new Vector2(1f, 0f),
+                    _ => 1f
+                });
             foreach (var (a, _) in pressed) a.Release();
             return pressed.Count;
         }
 
-        // A plain binding is a button (1); a part of a 1D axis or 2D vector composite gives its direction.
-        static object ValueOf(InputBinding[] map, int index)
-        {
-            if (!map[index].isPartOfComposite) return 1f;
-            int c = index;
-            while (c > 0 && !map[c].isComposite) c--;
-            string kind = map[c].path ?? "";
-            int paren = kind.IndexOf('(');
-            if (paren >= 0) kind = kind.Substring(0, paren);
-            string part = (map[index].name ?? "").ToLowerInvariant();
-            switch (kind.Trim().ToLowerInvariant())
-            {
-                case "1daxis":
-                case "axis":
-                    return part == "negative" ? -1f : 1f;
-                case "2dvector":
-                case "dpad":
-                    return part switch
-                    {
-                        "up" => new Vector2(0f, 1f),
-                        "down" => new Vector2(0f, -1f),
-                        "left" => new Vector2(-1f, 0f),
-                        "right" => new Vector2(1f, 0f),
-                        _ => Vector2.zero
-                    };
-                default:
-                    return 1f;
-            }
-        }
-
-        /// <summary>Moves Mouse.current to (x, y) (delta = the move) and performs the enabled "Point" actions (by name, or
-        /// bound to the pointer's position) with that Vector2.</summary>
+        /// <summary>Moves Mouse.current to (x, y) and performs the actions bound to the pointer's position with it.</summary>
         public static int SetPointer(float x, float y)
         {
-            var mouse = Mouse.current;
             var p = new Vector2(x, y);
-            mouse.delta.value = p - mouse.position.value;
-            mouse.position.value = p;
-            var targets = Enabled(a => Named(a, "Point") || a.bindings.Any(b => IsPointerPosition(b.effectivePath)));
-            foreach (var a in targets) a.Actuate(p);
-            return targets.Count;
+            Mouse.current.delta.value = p - Mouse.current.position.value;
+            Mouse.current.position.value = p;
+            return Each(a => a.bindings.Any(b => b.effectivePath is "<Mouse>/position" or "<Pointer>/position"), a => a.Actuate(p));
         }
 
-        static bool IsPointerPosition(string path)
-            => string.Equals(path, "<Mouse>/position", StringComparison.OrdinalIgnoreCase)
-               || string.Equals(path, "<Pointer>/position", StringComparison.OrdinalIgnoreCase);
-
-        /// <summary>Engine reset: pending rebinds are dropped, enabled actions are disabled without callbacks, PlayerInput
-        /// routes are removed and the mouse is new.</summary>
+        /// <summary>Engine reset: pending rebinds are dropped, enabled actions are disabled without callbacks and the mouse is new.</summary>
         internal static void EngineReset()
         {
             rebinds.Clear();
-            foreach (var a in enabledActions.ToList()) a.ResetSilently();
+            enabledActions.ForEach(a => a.ResetSilently());
             enabledActions.Clear();
-            PlayerInput.EngineReset();
             Mouse.current = new Mouse();
+        }
+    }
+
+    public class Vector2Control
+    {
+        internal Vector2 value;
+        public Vector2 ReadValue() => value;
+    }
+
+    public class Mouse
+    {
+        public static Mouse current { get; internal set; } = new Mouse();
+        public Vector2Control position { get; } = new Vector2Control();
+        public Vector2Control delta { get; } = new Vector2Control();
+    }
+
+    public static class InputActionRebindingExtensions
+    {
+        public static RebindingOperation PerformInteractiveRebinding(this InputAction action, int bindingIndex = -1)
+            => new RebindingOperation { action = action, targetBinding = bindingIndex };
+
+        /// <summary>Waits for the next control the device stand-in reports (InputSystem.PressControl) and makes its path the target binding's override.</summary>
+        public sealed class RebindingOperation : IDisposable
+        {
+            internal int targetBinding;
+            Action<RebindingOperation> onComplete;
+
+            public InputAction action { get; internal set; }
+
+            public RebindingOperation WithTargetBinding(int bindingIndex) { targetBinding = bindingIndex; return this; }
+            public RebindingOperation OnComplete(Action<RebindingOperation> callback) { onComplete = callback; return this; }
+
+            /// <summary>As in Unity, the action must be disabled while it is rebound; without a target, its first non-composite binding is rebound.</summary>
+            public RebindingOperation Start()
+            {
+                if (action.enabled) throw new InvalidOperationException($"Cannot rebind action '{action}' while it is enabled");
+                if (targetBinding < 0) targetBinding = action.bindings.ToList().FindIndex(b => !b.isComposite);
+                if (!InputSystem.rebinds.Contains(this)) InputSystem.rebinds.Add(this);
+                return this;
+            }
+
+            public void Dispose() => InputSystem.rebinds.Remove(this);
+
+            internal void Complete(string controlPath)
+            {
+                Dispose();
+                action.ApplyBindingOverride(targetBinding, controlPath);
+                onComplete?.Invoke(this);
+            }
         }
     }
 }

@@ -8,34 +8,22 @@ namespace UnityEngine.InputSystem
 {
     public enum PlayerNotifications { SendMessages, BroadcastMessages, InvokeUnityEvents, InvokeCSharpEvents }
 
+    /// <summary>Delivers started, performed and canceled to the action's ActionEvent (notificationBehavior InvokeUnityEvents only).</summary>
     public class PlayerInput : MonoBehaviour
     {
         [Serializable]
         public class ActionEvent : UnityEvent<InputAction.CallbackContext>
         {
-            [SerializeField] string m_ActionId;
-            [SerializeField] string m_ActionName;
-
-            public ActionEvent() { }
-            public ActionEvent(InputAction action)
-            {
-                if (action == null) throw new ArgumentNullException(nameof(action));
-                m_ActionId = action.id.ToString();
-                m_ActionName = action.ToString();
-            }
-
-            public string actionId => m_ActionId;
             /// <summary>"Map/Action", as the editor names it.</summary>
-            public string actionName => m_ActionName;
+            public string actionName { get; internal set; }
         }
 
-        static readonly List<PlayerInput> routed = new List<PlayerInput>();
-
-        [SerializeField] InputActionAsset m_Actions;
-        [SerializeField] PlayerNotifications m_NotificationBehavior = PlayerNotifications.SendMessages;
-        [SerializeField] List<ActionEvent> m_ActionEvents = new List<ActionEvent>();
+        InputActionAsset m_Actions;
+        List<ActionEvent> m_ActionEvents = new List<ActionEvent>();
         [NonSerialized] InputActionAsset routedAsset;
-        [NonSerialized] Dictionary<InputAction, ActionEvent> routes;
+
+        public PlayerNotifications notificationBehavior { get; set; }
+        public IReadOnlyList<ActionEvent> actionEvents => m_ActionEvents;
 
         /// <summary>Assigning the asset creates one ActionEvent per action (keeping the existing event of an action), as the
         /// Unity editor does; on an enabled component the new asset is enabled and routed at once.</summary>
@@ -45,88 +33,35 @@ namespace UnityEngine.InputSystem
             set
             {
                 if (ReferenceEquals(m_Actions, value)) return;
-                bool live = routedAsset != null;
-                if (live) Deactivate();
+                OnDisable();
                 m_Actions = value;
-                var events = new List<ActionEvent>();
-                if (value != null)
-                    foreach (var action in value)
-                        events.Add(m_ActionEvents.FirstOrDefault(e => Names(e, action)) ?? new ActionEvent(action));
-                m_ActionEvents = events;
-                if (live || onEnableCalled) Activate();
+                m_ActionEvents = value?.Select(a => Event(a) ?? new ActionEvent { actionName = a.ToString() }).ToList() ?? new List<ActionEvent>();
+                if (onEnableCalled) OnEnable();
             }
         }
 
-        public PlayerNotifications notificationBehavior
-        {
-            get => m_NotificationBehavior;
-            set => m_NotificationBehavior = value;
-        }
+        ActionEvent Event(InputAction a) => m_ActionEvents.FirstOrDefault(e => e.actionName == a.ToString());
 
-        public IReadOnlyList<ActionEvent> actionEvents => m_ActionEvents;
-
-        void OnEnable() => Activate();
-        void OnDisable() => Deactivate();
-
-        static bool Names(ActionEvent e, InputAction action)
-        {
-            if (e.actionId != null && Guid.TryParse(e.actionId, out var g)) return g == action.id;
-            return e.actionName != null && (string.Equals(e.actionName, action.ToString(), StringComparison.OrdinalIgnoreCase)
-                                            || string.Equals(e.actionName, action.name, StringComparison.OrdinalIgnoreCase));
-        }
-
-        void Activate()
+        void OnEnable()
         {
             if (m_Actions == null || routedAsset != null) return;
-            if (m_NotificationBehavior != PlayerNotifications.InvokeUnityEvents)
-                Debug.LogWarning($"PlayerInput on '{name}': the stand-in only delivers actions as UnityEvents (notificationBehavior {m_NotificationBehavior} is not supported).");
             routedAsset = m_Actions;
-            routes = new Dictionary<InputAction, ActionEvent>();
-            foreach (var action in routedAsset)
-            {
-                var e = m_ActionEvents.FirstOrDefault(ev => Names(ev, action));
-                if (e == null) continue;
-                routes[action] = e;
-                action.started += Deliver;
-                action.performed += Deliver;
-                action.canceled += Deliver;
-            }
-            routed.Add(this);
+            foreach (var a in routedAsset) { a.started += Deliver; a.performed += Deliver; a.canceled += Deliver; }
             routedAsset.Enable();
         }
 
-        // The asset is disabled first, so that actions in progress deliver their cancel, then unrouted.
-        void Deactivate()
+        // The asset is disabled first, so that actions in progress deliver their cancel.
+        void OnDisable()
         {
             if (routedAsset == null) return;
             routedAsset.Disable();
-            Unroute();
-        }
-
-        void Unroute()
-        {
-            if (routedAsset == null) return;
-            foreach (var action in routes.Keys)
-            {
-                action.started -= Deliver;
-                action.performed -= Deliver;
-                action.canceled -= Deliver;
-            }
-            routes = null;
+            foreach (var a in routedAsset) { a.started -= Deliver; a.performed -= Deliver; a.canceled -= Deliver; }
             routedAsset = null;
-            routed.Remove(this);
         }
 
         void Deliver(InputAction.CallbackContext context)
         {
-            if (this == null || m_NotificationBehavior != PlayerNotifications.InvokeUnityEvents) return;
-            if (routes != null && routes.TryGetValue(context.action, out var e)) e.Invoke(context);
-        }
-
-        internal static void EngineReset()
-        {
-            foreach (var p in routed.ToList()) p.Unroute();
-            routed.Clear();
+            if (this != null && notificationBehavior == PlayerNotifications.InvokeUnityEvents) Event(context.action)?.Invoke(context);
         }
     }
 }

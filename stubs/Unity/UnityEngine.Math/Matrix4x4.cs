@@ -1,228 +1,35 @@
 // Stand-in for Unity's UnityEngine.Matrix4x4 (engine stand-in written for this project, not Unity's code).
-using System;
-using System.Globalization;
+using N = System.Numerics;
 
 namespace UnityEngine
 {
-    // 4x4 matrix acting on column vectors; mRC is row R, column C.
-    [Serializable]
-    public struct Matrix4x4 : IEquatable<Matrix4x4>
+    // Backed by System.Numerics.Matrix4x4, which holds the transpose (it acts on row vectors):
+    // Unity's mRC is m.M(C+1)(R+1).
+    public struct Matrix4x4
     {
-        public float m00, m10, m20, m30;
-        public float m01, m11, m21, m31;
-        public float m02, m12, m22, m32;
-        public float m03, m13, m23, m33;
+        private N.Matrix4x4 m;
 
-        public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3)
-        {
-            m00 = column0.x; m10 = column0.y; m20 = column0.z; m30 = column0.w;
-            m01 = column1.x; m11 = column1.y; m21 = column1.z; m31 = column1.w;
-            m02 = column2.x; m12 = column2.y; m22 = column2.z; m32 = column2.w;
-            m03 = column3.x; m13 = column3.y; m23 = column3.z; m33 = column3.w;
-        }
-
-        public float this[int row, int column]
-        {
-            get => this[row + column * 4];
-            set => this[row + column * 4] = value;
-        }
-
-        // Column-major index: index = row + column * 4.
-        public float this[int index]
-        {
-            get => index switch
-            {
-                0 => m00, 1 => m10, 2 => m20, 3 => m30,
-                4 => m01, 5 => m11, 6 => m21, 7 => m31,
-                8 => m02, 9 => m12, 10 => m22, 11 => m32,
-                12 => m03, 13 => m13, 14 => m23, 15 => m33,
-                _ => throw new IndexOutOfRangeException("Invalid matrix index!")
-            };
-            set
-            {
-                switch (index)
-                {
-                    case 0: m00 = value; break; case 1: m10 = value; break; case 2: m20 = value; break; case 3: m30 = value; break;
-                    case 4: m01 = value; break; case 5: m11 = value; break; case 6: m21 = value; break; case 7: m31 = value; break;
-                    case 8: m02 = value; break; case 9: m12 = value; break; case 10: m22 = value; break; case 11: m32 = value; break;
-                    case 12: m03 = value; break; case 13: m13 = value; break; case 14: m23 = value; break; case 15: m33 = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid matrix index!");
-                }
-            }
-        }
-
-        public static Matrix4x4 zero => new Matrix4x4();
-        public static Matrix4x4 identity => new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f };
-
-        public Vector4 GetColumn(int index) => new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
-        public Vector4 GetRow(int index) => new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
-        public void SetColumn(int index, Vector4 column)
-        {
-            this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w;
-        }
-        public void SetRow(int index, Vector4 row)
-        {
-            this[index, 0] = row.x; this[index, 1] = row.y; this[index, 2] = row.z; this[index, 3] = row.w;
-        }
-        public Vector3 GetPosition() => new Vector3(m03, m13, m23);
-
-        public static Matrix4x4 Translate(Vector3 v)
-        {
-            Matrix4x4 m = identity;
-            m.m03 = v.x; m.m13 = v.y; m.m23 = v.z;
-            return m;
-        }
-
-        public static Matrix4x4 Scale(Vector3 v) => new Matrix4x4 { m00 = v.x, m11 = v.y, m22 = v.z, m33 = 1f };
-
-        public static Matrix4x4 Rotate(Quaternion q)
-        {
-            float xx = q.x * q.x, yy = q.y * q.y, zz = q.z * q.z;
-            float xy = q.x * q.y, xz = q.x * q.z, yz = q.y * q.z;
-            float wx = q.w * q.x, wy = q.w * q.y, wz = q.w * q.z;
-            Matrix4x4 m = identity;
-            m.m00 = 1f - 2f * (yy + zz); m.m01 = 2f * (xy - wz); m.m02 = 2f * (xz + wy);
-            m.m10 = 2f * (xy + wz); m.m11 = 1f - 2f * (xx + zz); m.m12 = 2f * (yz - wx);
-            m.m20 = 2f * (xz - wy); m.m21 = 2f * (yz + wx); m.m22 = 1f - 2f * (xx + yy);
-            return m;
-        }
+        public static Matrix4x4 zero => default;
+        public static Matrix4x4 identity => new Matrix4x4 { m = N.Matrix4x4.Identity };
 
         // Translation * Rotation * Scale.
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
-            Matrix4x4 m = Rotate(q);
-            m.m00 *= s.x; m.m10 *= s.x; m.m20 *= s.x;
-            m.m01 *= s.y; m.m11 *= s.y; m.m21 *= s.y;
-            m.m02 *= s.z; m.m12 *= s.z; m.m22 *= s.z;
-            m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
-            return m;
+            N.Matrix4x4 r = N.Matrix4x4.CreateFromQuaternion(new N.Quaternion(q.x, q.y, q.z, q.w));
+            r.M11 *= s.x; r.M12 *= s.x; r.M13 *= s.x;
+            r.M21 *= s.y; r.M22 *= s.y; r.M23 *= s.y;
+            r.M31 *= s.z; r.M32 *= s.z; r.M33 *= s.z;
+            r.M41 = pos.x; r.M42 = pos.y; r.M43 = pos.z;
+            return new Matrix4x4 { m = r };
         }
 
-        // OpenGL-style projection (camera looks down -Z, depth mapped to -1..1).
-        public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
-        {
-            float f = 1f / MathF.Tan(fov * Mathf.Deg2Rad * 0.5f);
-            return new Matrix4x4
-            {
-                m00 = f / aspect,
-                m11 = f,
-                m22 = (zFar + zNear) / (zNear - zFar),
-                m23 = 2f * zFar * zNear / (zNear - zFar),
-                m32 = -1f
-            };
-        }
-
-        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
-        {
-            Matrix4x4 r = new Matrix4x4();
-            for (int row = 0; row < 4; row++)
-                for (int col = 0; col < 4; col++)
-                    r[row, col] = a[row, 0] * b[0, col] + a[row, 1] * b[1, col] + a[row, 2] * b[2, col] + a[row, 3] * b[3, col];
-            return r;
-        }
-
-        public static Vector4 operator *(Matrix4x4 m, Vector4 v) => new Vector4(
-            m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
-            m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
-            m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
-            m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
-
-        // Full projective transform of a point (divides by w).
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            Vector4 r = this * new Vector4(p.x, p.y, p.z, 1f);
-            float inv = 1f / r.w;
-            return new Vector3(r.x * inv, r.y * inv, r.z * inv);
-        }
+        // A singular matrix gives the zero matrix.
+        public Matrix4x4 inverse => N.Matrix4x4.Invert(m, out var inv) ? new Matrix4x4 { m = inv } : zero;
 
         // Affine transform of a point (rotation, scale, translation; no projective divide).
         public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(
-            m00 * p.x + m01 * p.y + m02 * p.z + m03,
-            m10 * p.x + m11 * p.y + m12 * p.z + m13,
-            m20 * p.x + m21 * p.y + m22 * p.z + m23);
-
-        // Direction transform (no translation).
-        public Vector3 MultiplyVector(Vector3 v) => new Vector3(
-            m00 * v.x + m01 * v.y + m02 * v.z,
-            m10 * v.x + m11 * v.y + m12 * v.z,
-            m20 * v.x + m21 * v.y + m22 * v.z);
-
-        public Matrix4x4 transpose
-        {
-            get
-            {
-                Matrix4x4 r = new Matrix4x4();
-                for (int row = 0; row < 4; row++)
-                    for (int col = 0; col < 4; col++)
-                        r[row, col] = this[col, row];
-                return r;
-            }
-        }
-
-        public float determinant
-        {
-            get
-            {
-                float det = 0f;
-                for (int c = 0; c < 4; c++) det += this[0, c] * Cofactor(0, c);
-                return det;
-            }
-        }
-
-        // Inverse by cofactors; a singular matrix gives the zero matrix.
-        public Matrix4x4 inverse
-        {
-            get
-            {
-                Matrix4x4 adj = new Matrix4x4();
-                for (int row = 0; row < 4; row++)
-                    for (int col = 0; col < 4; col++)
-                        adj[col, row] = Cofactor(row, col);
-                float det = 0f;
-                for (int c = 0; c < 4; c++) det += this[0, c] * adj[c, 0];
-                if (det == 0f) return zero;
-                float inv = 1f / det;
-                for (int i = 0; i < 16; i++) adj[i] *= inv;
-                return adj;
-            }
-        }
-
-        public static Matrix4x4 Inverse(Matrix4x4 m) => m.inverse;
-
-        private float Cofactor(int row, int col)
-        {
-            Span<float> s = stackalloc float[9];
-            int k = 0;
-            for (int r = 0; r < 4; r++)
-            {
-                if (r == row) continue;
-                for (int c = 0; c < 4; c++)
-                {
-                    if (c == col) continue;
-                    s[k++] = this[r, c];
-                }
-            }
-            float minor = s[0] * (s[4] * s[8] - s[5] * s[7]) - s[1] * (s[3] * s[8] - s[5] * s[6]) + s[2] * (s[3] * s[7] - s[4] * s[6]);
-            return ((row + col) & 1) == 0 ? minor : -minor;
-        }
-
-        public static bool operator ==(Matrix4x4 a, Matrix4x4 b) => a.Equals(b);
-        public static bool operator !=(Matrix4x4 a, Matrix4x4 b) => !a.Equals(b);
-
-        public bool Equals(Matrix4x4 other)
-        {
-            for (int i = 0; i < 16; i++) if (!this[i].Equals(other[i])) return false;
-            return true;
-        }
-        public override bool Equals(object other) => other is Matrix4x4 m && Equals(m);
-        public override int GetHashCode() => HashCode.Combine(GetColumn(0), GetColumn(1), GetColumn(2), GetColumn(3));
-
-        public override string ToString()
-        {
-            var sb = new System.Text.StringBuilder();
-            for (int r = 0; r < 4; r++)
-                sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "{0:F5}\t{1:F5}\t{2:F5}\t{3:F5}", this[r, 0], this[r, 1], this[r, 2], this[r, 3]));
-            return sb.ToString();
-        }
+            m.M11 * p.x + m.M21 * p.y + m.M31 * p.z + m.M41,
+            m.M12 * p.x + m.M22 * p.y + m.M32 * p.z + m.M42,
+            m.M13 * p.x + m.M23 * p.y + m.M33 * p.z + m.M43);
     }
 }

@@ -1,26 +1,27 @@
-// Stand-in for Unity's UnityEngine.Animator: stored layer weights and parameters, no animation is played (engine stand-in written for this project, not Unity's code).
+// Stand-in for Unity's Animator (stored layer weights and float parameters, no animation is played) and Gizmos (editor-only drawing, the calls do nothing) (engine stand-in written for this project, not Unity's code).
 using System;
 using System.Collections.Generic;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public class Animator : Behaviour
 {
-    public class Animator : Behaviour
-    {
-        [NonSerialized] readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
-        [NonSerialized] readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        [NonSerialized] readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+    [NonSerialized] readonly Dictionary<int, float> weights = new();
+    [NonSerialized] readonly Dictionary<string, float> floats = new();
 
-        // The base layer always weighs 1; other layers start at 0.
-        public float GetLayerWeight(int layerIndex) => layerIndex == 0 ? 1f : layerWeights.TryGetValue(layerIndex, out var w) ? w : 0f;
+    // The base layer always weighs 1; other layers start at 0.
+    public float GetLayerWeight(int layerIndex) => layerIndex == 0 ? 1f : weights.GetValueOrDefault(layerIndex);
+    public void SetLayerWeight(int layerIndex, float weight) { if (layerIndex > 0) weights[layerIndex] = weight; }
+    public float GetFloat(string name) => floats.GetValueOrDefault(name);
+    public void SetFloat(string name, float value) => floats[name] = value;
+}
 
-        public void SetLayerWeight(int layerIndex, float weight)
-        {
-            if (layerIndex > 0) layerWeights[layerIndex] = weight;
-        }
-
-        public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
-        public void SetFloat(string name, float value) => floats[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
-        public void SetBool(string name, bool value) => bools[name] = value;
-    }
+public static class Gizmos
+{
+    public static Color color = Color.white;
+    public static Matrix4x4 matrix = Matrix4x4.identity;
+    public static void DrawRay(Vector3 from, Vector3 direction) { }
+    public static void DrawWireCube(Vector3 center, Vector3 size) { }
+    public static void DrawWireSphere(Vector3 center, float radius) { }
+    public static void DrawSphere(Vector3 center, float radius) { }
 }

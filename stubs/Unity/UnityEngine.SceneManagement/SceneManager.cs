@@ -16,9 +16,6 @@ namespace UnityEngine.SceneManagement
         public int handle => handleValue;
         public string name => sceneName;
         public bool isLoaded => SceneManager.IsLoaded(handleValue);
-        public bool IsValid() => handleValue != 0;
-        public GameObject[] GetRootGameObjects()
-            => Engine.SceneObjects(handleValue).Where(g => g.transform.parent == null).ToArray();
     }
 
     public static class SceneManager
@@ -34,8 +31,6 @@ namespace UnityEngine.SceneManagement
         /// <summary>Stand-in: registers the code that builds a scene, as a scene asset would be in Unity.</summary>
         public static void RegisterScene(string name, Action build) => builders[name] = build;
 
-        public static int sceneCount => scenes.Count(s => s.loaded);
-
         internal static int HandleForNewObject() => loading?.handle ?? active?.handle ?? 0;
         internal static bool IsLoaded(int handle) => scenes.Any(s => s.handle == handle && s.loaded);
 
@@ -44,8 +39,6 @@ namespace UnityEngine.SceneManagement
             var s = scenes.FirstOrDefault(x => x.handle == handle);
             return s == null ? default : new Scene { handleValue = s.handle, sceneName = s.name };
         }
-
-        public static Scene GetActiveScene() => active == null ? default : SceneOf(active.handle);
 
         public static Scene GetSceneByName(string name)
         {
@@ -163,15 +156,11 @@ namespace UnityEngine
 
         public bool isDone { get; private set; }
         public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
 
         internal void Complete()
         {
             progress = 1f;
             isDone = true;
-            completed?.Invoke(this);
             foreach (var c in continuations.ToList()) c();
             continuations.Clear();
         }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UIElements.VisualElement tree, queries, callbacks and focus (engine stand-in written for this project, not Unity's code).
+// Stand-in for Unity's UnityEngine.UIElements.VisualElement tree, queries, focus and events (EventBase, ClickEvent, ChangeEvent, pointer events) (engine stand-in written for this project, not Unity's code).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -7,33 +7,49 @@ using System.Text;
 
 namespace UnityEngine.UIElements
 {
-    public interface IEventHandler
+    public delegate void EventCallback<in TEventType>(TEventType evt);
+
+    public interface IEventHandler { void SendEvent(EventBase e); }
+
+    public abstract class EventBase
     {
-        void SendEvent(EventBase e);
+        public IEventHandler target { get; set; }
+        internal virtual bool bubbles => true;
+    }
+
+    public abstract class EventBase<T> : EventBase where T : EventBase<T>, new()
+    {
+        public static T GetPooled() => new T();
+    }
+
+    public sealed class ClickEvent : EventBase<ClickEvent> { }
+    public sealed class PointerUpEvent : EventBase<PointerUpEvent> { }
+    // Sent to each element the pointer enters; it does not bubble.
+    public sealed class PointerEnterEvent : EventBase<PointerEnterEvent> { internal override bool bubbles => false; }
+
+    public sealed class ChangeEvent<T> : EventBase<ChangeEvent<T>>
+    {
+        public T previousValue { get; private set; }
+        public T newValue { get; private set; }
+        public static ChangeEvent<T> GetPooled(T previousValue, T newValue) => new ChangeEvent<T> { previousValue = previousValue, newValue = newValue };
     }
 
     public class VisualElement : IEventHandler
     {
         readonly List<VisualElement> children = new List<VisualElement>();
         readonly List<string> classes = new List<string>();
-        readonly Dictionary<Type, List<(Delegate handler, Action<EventBase> run)>> callbacks = new Dictionary<Type, List<(Delegate, Action<EventBase>)>>();
+        readonly Dictionary<Type, List<Delegate>> callbacks = new Dictionary<Type, List<Delegate>>();
         FocusController focus;
 
         public string name { get; set; } = "";
         public VisualElement parent { get; private set; }
         public IStyle style { get; } = new InlineStyle();
 
-        // ---------------- hierarchy ----------------
-
         public int childCount => children.Count;
         public VisualElement this[int index] => children[index];
-        public IEnumerable<VisualElement> Children() => children.ToList();
 
         public void Add(VisualElement child)
         {
-            if (child == null) throw new ArgumentNullException(nameof(child));
-            for (var p = this; p != null; p = p.parent)
-                if (p == child) throw new ArgumentException("Cannot add an element to itself or to one of its descendants.");
             child.RemoveFromHierarchy();
             child.parent = this;
             children.Add(child);
@@ -41,40 +57,24 @@ namespace UnityEngine.UIElements
 
         public void Remove(VisualElement child)
         {
-            if (child == null) throw new ArgumentNullException(nameof(child));
-            if (child.parent != this) throw new ArgumentException("This VisualElement is not my child");
-            children.Remove(child);
-            child.parent = null;
+            if (children.Remove(child)) child.parent = null;
         }
 
         public void Clear()
         {
-            foreach (var c in children) c.parent = null;
+            children.ForEach(c => c.parent = null);
             children.Clear();
         }
 
         internal void RemoveFromHierarchy() => parent?.Remove(this);
 
-        VisualElement Root { get { var r = this; while (r.parent != null) r = r.parent; return r; } }
+        VisualElement Root => parent?.Root ?? this;
 
-        // ---------------- classes ----------------
-
-        public void AddToClassList(string className)
-        {
-            if (!string.IsNullOrEmpty(className) && !classes.Contains(className)) classes.Add(className);
-        }
-        public void RemoveFromClassList(string className) => classes.Remove(className);
+        public void AddToClassList(string className) { if (!classes.Contains(className)) classes.Add(className); }
         public bool ClassListContains(string className) => classes.Contains(className);
-        public IEnumerable<string> GetClasses() => classes.ToList();
 
-        // ---------------- queries (the element itself, then its descendants, depth-first) ----------------
-
-        IEnumerable<VisualElement> SelfAndDescendants()
-        {
-            yield return this;
-            foreach (var c in children.ToList())
-                foreach (var d in c.SelfAndDescendants()) yield return d;
-        }
+        // The element itself, then its descendants, depth-first.
+        IEnumerable<VisualElement> SelfAndDescendants() => children.ToList().SelectMany(c => c.SelfAndDescendants()).Prepend(this);
 
         IEnumerable<T> Matches<T>(string name, string className) where T : VisualElement
             => SelfAndDescendants().OfType<T>().Where(e => (string.IsNullOrEmpty(name) || e.name == name)
@@ -85,57 +85,37 @@ namespace UnityEngine.UIElements
         public UQueryBuilder<T> Query<T>(string name = null, string className = null) where T : VisualElement
             => new UQueryBuilder<T>(Matches<T>(name, className));
 
-        // ---------------- focus ----------------
-
         /// <summary>The focus of this element's tree (one per tree root, as one per panel in Unity).</summary>
-        public FocusController focusController => Root.focus ??= new FocusController(Root);
+        public FocusController focusController => Root.focus ??= new FocusController();
         public void Focus() => focusController.focused = this;
 
-        // ---------------- events ----------------
-
+        /// <summary>Registering the same handler again has no effect.</summary>
         public void RegisterCallback<TEventType>(EventCallback<TEventType> callback) where TEventType : EventBase<TEventType>, new()
         {
-            if (callback == null) return;
-            if (!callbacks.TryGetValue(typeof(TEventType), out var list)) callbacks[typeof(TEventType)] = list = new List<(Delegate, Action<EventBase>)>();
-            if (list.Any(x => x.handler.Equals(callback))) return; // registering the same handler again has no effect
-            list.Add((callback, e => callback((TEventType)e)));
+            if (!callbacks.TryGetValue(typeof(TEventType), out var list)) callbacks[typeof(TEventType)] = list = new List<Delegate>();
+            if (!list.Contains(callback)) list.Add(callback);
         }
 
-        public void UnregisterCallback<TEventType>(EventCallback<TEventType> callback) where TEventType : EventBase<TEventType>, new()
-        {
-            if (callbacks.TryGetValue(typeof(TEventType), out var list)) list.RemoveAll(x => x.handler.Equals(callback));
-        }
-
-        /// <summary>Runs the target's callbacks, then (for bubbling events) those of its ancestors, nearest first.</summary>
+        /// <summary>Runs the target's callbacks, then (for bubbling events) those of its ancestors, nearest first; an exception in one is logged.</summary>
         public void SendEvent(EventBase e)
         {
-            if (e == null) return;
             e.target ??= this;
-            var path = new List<VisualElement>();
-            for (var el = e.target as VisualElement ?? this; el != null; el = e.bubbles ? el.parent : null) path.Add(el);
-            for (int i = 0; i < path.Count; i++)
+            for (var el = (VisualElement)e.target; el != null; el = e.bubbles ? el.parent : null)
             {
-                var el = path[i];
-                e.currentTarget = el;
-                if (i == 0) el.AtTarget(e);
-                if (!el.callbacks.TryGetValue(e.GetType(), out var list)) continue;
-                foreach (var cb in list.ToList())
+                if (el == e.target) el.AtTarget(e);
+                foreach (var cb in el.callbacks.GetValueOrDefault(e.GetType())?.ToList() ?? new List<Delegate>())
                 {
-                    try { cb.run(e); }
-                    catch (Exception ex) { Debug.LogException(ex); }
+                    try { cb.DynamicInvoke(e); }
+                    catch (System.Reflection.TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
                 }
             }
-            e.currentTarget = null;
         }
 
         /// <summary>The element's own reaction to an event sent to it, before its callbacks (Button raises clicked).</summary>
         internal virtual void AtTarget(EventBase e) { }
 
-        // ---------------- stand-in helpers for the typed commands ----------------
-
         /// <summary>Stand-in: sets a field's value from typed text (ChangeEvent fires), then releases the pointer (PointerUpEvent).</summary>
-        public virtual void SetFromText(string text)
-            => throw new InvalidOperationException($"{GetType().Name} '{name}' has no value to set.");
+        public virtual void SetFromText(string text) => throw new InvalidOperationException($"{name} has no value to set.");
 
         /// <summary>Stand-in: a readable dump of this element and its descendants, one per line, indented by depth.</summary>
         public string Describe()
@@ -148,17 +128,12 @@ namespace UnityEngine.UIElements
         void Describe(StringBuilder sb, int depth)
         {
             sb.Append(' ', depth * 2).Append(GetType().Name);
-            if (!string.IsNullOrEmpty(name)) sb.Append(" #").Append(name);
-            string own = DescribeSelf();
-            if (!string.IsNullOrEmpty(own)) sb.Append(' ').Append(own);
+            if (name != "") sb.Append(" #").Append(name);
+            if (DescribeSelf() is string own && own != "") sb.Append(' ').Append(own);
             foreach (var c in classes) sb.Append(" .").Append(c);
-            if (style.opacity.keyword == StyleKeyword.Undefined && style.opacity.value < 1f)
-                sb.Append(" opacity=").Append(Num(style.opacity.value));
+            if (style.opacity.keyword == StyleKeyword.Undefined && style.opacity.value < 1f) sb.Append(" opacity=").Append(Num(style.opacity.value));
             if (focusController.focusedElement == this) sb.Append(" [focused]");
-            bool hidden = style.display.keyword == StyleKeyword.Undefined && style.display.value == DisplayStyle.None;
-            if (hidden) sb.Append(" (display: none)");
             sb.Append('\n');
-            if (hidden) return;
             foreach (var c in children) c.Describe(sb, depth + 1);
         }
 
@@ -170,21 +145,10 @@ namespace UnityEngine.UIElements
 
     public class FocusController
     {
-        readonly VisualElement root;
         internal VisualElement focused;
-        internal FocusController(VisualElement root) { this.root = root; }
 
         /// <summary>The element last focused in this tree, while it is still in the tree.</summary>
-        public VisualElement focusedElement
-        {
-            get
-            {
-                if (focused == null) return null;
-                var r = focused;
-                while (r.parent != null) r = r.parent;
-                return r == root ? focused : null;
-            }
-        }
+        public VisualElement focusedElement => focused?.focusController == this ? focused : null;
     }
 
     public struct UQueryBuilder<T> where T : VisualElement

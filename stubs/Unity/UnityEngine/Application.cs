@@ -14,10 +14,6 @@ namespace UnityEngine
         public static string persistentDataPath { get; set; } =
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "UnityStandIn");
 
-        public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static int targetFrameRate { get; set; } = -1;
-
         /// <summary>True once Quit was called; the player loop ends at the end of that frame.</summary>
         public static bool quitRequested { get; internal set; }
 

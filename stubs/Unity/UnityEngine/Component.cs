@@ -21,7 +21,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>(bool includeInactive = false) => go.GetComponentInParent<T>(includeInactive);
     }
 
     public class Behaviour : Component
@@ -53,13 +52,7 @@ namespace UnityEngine
         [NonSerialized] internal bool onEnableCalled;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
-        public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
-        public void CancelInvoke() => Engine.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-        public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object
@@ -77,18 +70,11 @@ namespace UnityEngine
 
     public class YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
         internal readonly System.Collections.Generic.Stack<IEnumerator> stack = new System.Collections.Generic.Stack<IEnumerator>();
         internal object waitingOn;
-        internal float resumeAt;
         internal int lastStepFrame;
         internal bool done;
     }

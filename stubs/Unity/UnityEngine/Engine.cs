@@ -211,9 +211,8 @@ namespace UnityEngine
         internal static IEnumerable<GameObject> LiveGameObjects(bool includeInactive)
             => gameObjects.Where(g => !g.destroyed && !g.IsDormant && (includeInactive || g.activeInHierarchy)).ToList();
 
-        internal static IEnumerable<Object> LiveObjects(bool includeInactive)
-            => LiveGameObjects(includeInactive).SelectMany(g => g.components.Where(c => !c.destroyed).Cast<Object>().Prepend(g))
-                .Where(o => includeInactive || !(o is Behaviour b) || b.enabled);
+        internal static IEnumerable<Object> LiveObjects()
+            => LiveGameObjects(false).SelectMany(g => g.components.Where(c => !c.destroyed && (!(c is Behaviour b) || b.enabled)).Cast<Object>().Prepend(g));
 
         /// <summary>Components of type T on live, active, non-dormant objects (physics, audio and UI use this).</summary>
         internal static IEnumerable<T> ActiveComponents<T>() where T : Component
@@ -290,7 +289,6 @@ namespace UnityEngine
                     x.destroyed = true;
                     foreach (var c in x.components) c.destroyed = true;
                 }
-                CancelInvoke(null, null);
             }
             else if (obj is Transform)
             {
@@ -340,7 +338,6 @@ namespace UnityEngine
                 if (!more) { c.stack.Pop(); continue; }
                 object cur = top.Current;
                 if (cur is IEnumerator nested) { c.stack.Push(nested); continue; }
-                if (cur is WaitForSeconds w) c.resumeAt = Time.time + w.seconds;
                 c.waitingOn = cur;
                 c.lastStepFrame = Time.frameCount;
                 return;
@@ -357,18 +354,12 @@ namespace UnityEngine
                 object w = c.waitingOn;
                 bool ready = endOfFrame
                     ? w is WaitForEndOfFrame
-                    : c.lastStepFrame < Time.frameCount && (w == null || w is WaitForFixedUpdate
-                        || (w is WaitForSeconds && Time.time >= c.resumeAt)
+                    : c.lastStepFrame < Time.frameCount && (w == null
                         || (w is Coroutine inner && inner.done)
                         || (w is AsyncOperation op && op.isDone));
                 if (ready) Step(c);
             }
             coroutines.RemoveAll(c => c.done);
-        }
-
-        internal static void StopCoroutine(Coroutine c)
-        {
-            if (c != null) c.done = true;
         }
 
         internal static void StopAllCoroutines(MonoBehaviour owner)
@@ -377,11 +368,6 @@ namespace UnityEngine
         }
 
         internal static void Invoke(MonoBehaviour owner, string method, float delay) => invokes.Add((owner, method, Time.time + delay));
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-            => invokes.RemoveAll(i => (owner == null ? i.owner.destroyed : i.owner == (object)owner) && (method == null || i.method == method));
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method) => invokes.Any(i => i.owner == (object)owner && i.method == method);
 
         /// <summary>Queues an action to run on the main thread at this frame's continuation point.</summary>
         public static void Post(Action action) => context.Post(_ => action(), null);

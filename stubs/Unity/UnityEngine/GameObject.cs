@@ -106,19 +106,5 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
             => SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
-
-        public T GetComponentInParent<T>(bool includeInactive = false)
-        {
-            for (var t = transformComponent; t != null; t = t.parent)
-            {
-                if (!includeInactive && !t.go.activeInHierarchy) continue;
-                var c = t.go.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
-        }
-
-        public static GameObject Find(string name)
-            => Engine.LiveGameObjects(false).FirstOrDefault(g => g.name == name);
     }
 }

@@ -6,7 +6,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum FindObjectsSortMode { None, InstanceID }
-    public enum FindObjectsInactive { Exclude, Include }
 
     public class Object
     {
@@ -38,7 +37,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => Engine.ScheduleDestroy(obj);
         public static void Destroy(Object obj, float t) => Engine.ScheduleDestroy(obj);
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, null, null);
@@ -48,10 +46,7 @@ namespace UnityEngine
             => (T)Cloner.Instantiate(original, parent, position, rotation);
 
         public static T FindAnyObjectByType<T>() where T : Object => FindObjectsByType<T>(FindObjectsSortMode.None).FirstOrDefault();
-        public static T FindFirstObjectByType<T>() where T : Object => FindAnyObjectByType<T>();
         public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object
-            => Engine.LiveObjects(false).OfType<T>().ToArray();
-        public static T[] FindObjectsByType<T>(FindObjectsInactive inactive, FindObjectsSortMode sortMode) where T : Object
-            => Engine.LiveObjects(inactive == FindObjectsInactive.Include).OfType<T>().ToArray();
+            => Engine.LiveObjects().OfType<T>().ToArray();
     }
 }

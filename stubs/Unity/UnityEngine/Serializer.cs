@@ -33,7 +33,7 @@ namespace UnityEngine
                     {
                         if ((f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
                         bool serialized = IsEngineType(t)
-                            || (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField)) || f.IsDefined(typeof(SerializeReference))));
+                            || (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField))));
                         if (serialized) list.Add(f);
                     }
                 }

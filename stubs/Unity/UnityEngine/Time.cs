@@ -8,14 +8,8 @@ namespace UnityEngine
         static volatile float realtime;
 
         public static float deltaTime => step;
-        public static float unscaledDeltaTime => step;
-        public static float fixedDeltaTime { get; set; } = step;
-        public static float fixedUnscaledDeltaTime => step;
-        public static float timeScale { get; set; } = 1f;
         public static float time { get; private set; }
-        public static double timeAsDouble => time;
         public static float unscaledTime { get; private set; }
-        public static float fixedTime => time;
         public static float realtimeSinceStartup => realtime;
         public static double realtimeSinceStartupAsDouble => realtime;
         public static int frameCount { get; private set; }

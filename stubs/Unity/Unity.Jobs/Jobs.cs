@@ -1,6 +1,4 @@
-// Stand-in for Unity's Unity.Jobs.IJobParallelFor and its Schedule/Run extensions (engine stand-in written for this project, not Unity's code).
-using System;
-
+// Stand-in for Unity's Unity.Jobs: IJobParallelFor, its Schedule extension and JobHandle (engine stand-in written for this project, not Unity's code).
 namespace Unity.Jobs
 {
     public interface IJobParallelFor
@@ -14,15 +12,14 @@ namespace Unity.Jobs
         public static JobHandle Schedule<T>(this T jobData, int arrayLength, int innerloopBatchCount, JobHandle dependsOn = default)
             where T : struct, IJobParallelFor
         {
-            if (arrayLength < 0) throw new ArgumentOutOfRangeException(nameof(arrayLength));
-            dependsOn.Complete();
             for (int i = 0; i < arrayLength; i++) jobData.Execute(i);
             return default;
         }
+    }
 
-        public static void Run<T>(this T jobData, int arrayLength) where T : struct, IJobParallelFor
-        {
-            for (int i = 0; i < arrayLength; i++) jobData.Execute(i);
-        }
+    // Jobs run to completion when scheduled, so every handle is already complete.
+    public struct JobHandle
+    {
+        public void Complete() { }
     }
 }

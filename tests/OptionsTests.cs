@@ -1,0 +1,107 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.HighDefinition;
+using Xunit;
+
+public class OptionsTests
+{
+    static string SaveFile(string name) => Path.Combine(Application.persistentDataPath, "Saves", name + ".ledzip");
+
+    static LiftGammaGain Grading()
+    {
+        Harness.Get<Volume>(VideoManager.Instance, "globalVolume").profile.TryGet(out LiftGammaGain grading);
+        return grading;
+    }
+
+    [Fact]
+    public void VideoPageAppliesChangesSavesOnLeavingAndTheNextStartAppliesThem()
+    {
+        Harness.StartOutdoors();
+        UIManager.Instance.OpenOptions();
+        string page = Program.Execute("look");
+        Assert.Contains("DropdownField #Resolution label=\"Resolution\" value=\"1920x1080 @60Hz\"", page);
+        Assert.Contains("value=\"High\" choices=[Low | Medium | High | Ultra]", page);
+
+        foreach (var line in new[] { "set Fullscreen off", "set VSync off", "set Bloom on", "set MotionBlur on", "set FOV 90",
+                                     "set Brightness 0.5", "set Gamma -0.25", "set Resolution 1280x720 @60Hz", "set Quality Low" })
+            Assert.Equal("", Program.Execute(line));
+        Assert.False(Screen.fullScreen);
+        Assert.Equal(0, QualitySettings.vSyncCount);
+        Assert.Equal(90f, Camera.main.fieldOfView);
+        Assert.Equal(0.5f, Grading().gain.value.w);
+        Assert.Equal(-0.25f, Grading().gamma.value.w);
+        Assert.Equal(1280, Screen.width);
+        Assert.Equal(0, QualitySettings.GetQualityLevel());
+
+        Program.Execute("click Controls");
+        Assert.True(Engine.RunUntil(() => Harness.Logged(LogType.Log, "Video settings saved.")));
+
+        Harness.Restart();
+        Assert.True(Engine.RunUntil(() => VideoManager.Instance.GetFOV() == 90f));
+        Assert.Equal(1280, Screen.width);
+        Assert.Equal(720, Screen.height);
+        Assert.Equal(0, QualitySettings.GetQualityLevel());
+        Assert.False(Screen.fullScreen);
+        Assert.Equal(0.5f, Grading().gain.value.w);
+        Harness.Get<Volume>(VideoManager.Instance, "globalVolume").profile.TryGet(out Bloom bloom);
+        Assert.True(bloom.active);
+    }
+
+    [Fact]
+    public void RebindThroughTheControlsPageIsSavedAndTheNextStartAppliesIt()
+    {
+        Harness.StartMain();
+        Program.Execute("click Options");
+        Program.Execute("click Controls");
+        Assert.Contains("Label #KeyDisplayJump \"Space\"", Program.Execute("look"));
+        var page = Object.FindAnyObjectByType<UIControlOptions>();
+        GameObject prompt = Harness.Get<GameObject>(page, "rebindPromptDocument"), success = Harness.Get<GameObject>(page, "rebindSuccessDocument");
+
+        Program.Execute("click RebindJump");
+        Assert.True(prompt.activeSelf);
+        Assert.Equal("", Program.Execute("key <Keyboard>/k"));
+        Assert.False(prompt.activeSelf);
+        Assert.True(success.activeSelf);
+        Assert.Contains("Label #KeyDisplayJump \"K\"", Program.Execute("look"));
+        Engine.RunFor(1.1f);
+        Assert.False(success.activeSelf);
+        Assert.True(Engine.RunUntil(() => File.Exists(SaveFile("controls_custom"))));
+        Engine.RunFor(0.2f);
+
+        Harness.Restart();
+        InputAction jump = ControlManager.instance.PlayerInput.actions.FindAction("Jump");
+        Assert.True(Engine.RunUntil(() => jump.bindings[0].overridePath == "<Keyboard>/k"));
+        Assert.Equal("K", jump.bindings[0].ToDisplayString());
+    }
+
+    [Fact]
+    public void SensitivitySavesOnReleaseResetRestoresDefaultsAndBadNamesOnlyWarn()
+    {
+        Harness.StartMain();
+        Program.Execute("click Options");
+        Program.Execute("click Controls");
+        Program.Execute("set CameraSensitivityX 2.5");
+        Assert.Equal(2.5f, ControlManager.instance.Settings.CameraSensX);
+        Assert.Equal(1f, ControlManager.instance.Settings.CameraSensY);
+        Assert.True(Engine.RunUntil(() => File.Exists(SaveFile("controls_custom"))));
+        Engine.RunFor(0.2f);
+
+        Harness.Restart();
+        Assert.True(Engine.RunUntil(() => ControlManager.instance.Settings.CameraSensX == 2.5f));
+        InputAction crouch = ControlManager.instance.PlayerInput.actions.FindAction("Crouch");
+        ControlManager.instance.Settings.Rebind("Crouch", new InputBinding { path = "<Keyboard>/c", overridePath = "<Keyboard>/v" });
+        Assert.Equal("<Keyboard>/v", crouch.bindings[0].overridePath);
+        ControlManager.instance.Settings.Rebind("Nope", new InputBinding { overridePath = "<Keyboard>/v" });
+
+        ControlManager.instance.RebindAction("Nope", null);
+        Assert.True(Harness.Logged(LogType.Warning, "Action 'Nope' nicht gefunden"));
+
+        Assert.True(Engine.RunUntil(() => File.Exists(SaveFile("controls_default"))));
+        Engine.RunFor(0.2f);
+        ControlManager.instance.ResetToDefault();
+        Assert.False(File.Exists(SaveFile("controls_custom")));
+        Assert.True(Engine.RunUntil(() => crouch.bindings[0].overridePath == null));
+    }
+}
