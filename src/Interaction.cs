@@ -93,15 +93,16 @@ public class Interaction
         // the invocation completes before busy is cleared.
         busy = true;
 
-        // If the interaction requires progression (timed interaction), invoke progression logic.
-        if (time > 0)
-            Interaction_System.instance.Progression(this);
-
         // Invoke the interaction event with the provided parameters.
         Debug.Log($"[Interaction] Invoking: {Title}, HasListeners: {Interact.GetPersistentEventCount()}");
         Interact.Invoke(input, timer, text);
         
         busy = false;
+
+        // A timed interaction starts its progression once busy is cleared, since Progression skips a
+        // busy interaction; the progression then keeps it busy until it ends.
+        if (time > 0)
+            Interaction_System.instance.Progression(this);
     }
     
     

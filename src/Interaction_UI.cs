@@ -105,9 +105,7 @@ public class Interaction_UI : MonoBehaviour
     {
         if (Inter.state.HasFlag(Inter_State.hidden)) return;
 
-        // List<int>.Find returns 0, not -1, when no key matches, so the locked check below sees 0
-        // for a missing key.
-        int keyForThisInter = keys.Find(key => Inter.key_id == key);
+        bool hasKey = keys.Contains(Inter.key_id);
 
         var root = UI.rootVisualElement;
 
@@ -126,7 +124,7 @@ public class Interaction_UI : MonoBehaviour
         });
 
         
-        if (Inter.state.HasFlag(Inter_State.locked) && keyForThisInter != -1)
+        if (Inter.state.HasFlag(Inter_State.locked) && !hasKey)
         {
             new_Button.AddToClassList("inter-locked");
         }

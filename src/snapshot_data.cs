@@ -96,9 +96,9 @@ public class snapshot_data : MonoBehaviour
 
         // Offset is the imbalance between opposite directions. For example, 30 steps forward and
         // 10 back at 0.01 gives an offset z of 0.2.
-        Offset = new Vector3((results[0] - results[1]) * scaling, (results[2] - results[3]) * scaling, (results[4] - results[5]) * scaling);
+        Offset = new Vector3((results[4] - results[5]) * scaling, (results[2] - results[3]) * scaling, (results[0] - results[1]) * scaling);
         // Size is the sum of opposite directions. With the same 30 and 10 steps, size z is 0.4.
-        Size   = new Vector3((results[0] + results[1]) * scaling, (results[2] + results[3]) * scaling, (results[4] + results[5]) * scaling);
+        Size   = new Vector3((results[4] + results[5]) * scaling, (results[2] + results[3]) * scaling, (results[0] + results[1]) * scaling);
         sizing = false;
     }
 
@@ -221,8 +221,8 @@ public class snapshot_data : MonoBehaviour
             Cast_Editor(Vector3.left * scaling   , (Vector3.left * scaling   ) / 2, new Vector3(scaling, distance, distance)),   //Left
         };
 
-        Offset = new Vector3((results[0] - results[1]) * scaling, (results[2] - results[3]) * scaling, (results[4] - results[5]) * scaling);
-        Size   = new Vector3((results[0] + results[1]) * scaling, (results[2] + results[3]) * scaling, (results[4] + results[5]) * scaling);
+        Offset = new Vector3((results[4] - results[5]) * scaling, (results[2] - results[3]) * scaling, (results[0] - results[1]) * scaling);
+        Size   = new Vector3((results[4] + results[5]) * scaling, (results[2] + results[3]) * scaling, (results[0] + results[1]) * scaling);
         sizing = false;
     }
     
