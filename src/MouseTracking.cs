@@ -45,6 +45,8 @@ public class MouseTracking : MonoBehaviour
     /// Returns false and Vector3.zero when the ray hits no collider.
     /// </summary>
     public bool GetWorldSpace(out Vector3 pos) {
+        // The player's camera comes with the level, after Start, so it is taken from GameManager.
+        if (cam == null) cam = GameManager.instance.cam;
         Ray ray = cam.ScreenPointToRay(Position);
         if (Physics.Raycast(ray, out RaycastHit hit, Mathf.Infinity )) {
             WorldSpace = hit.point;

@@ -6,13 +6,13 @@ using Xunit;
 
 public class InteractionTests
 {
-    public static Interactable Interactable(string owner)
+    internal static Interactable Interactable(string owner)
         => Object.FindObjectsByType<Interactable>(FindObjectsSortMode.None).First(i => i.transform.parent.name == owner);
 
     static Interaction_Handle Handle => Object.FindAnyObjectByType<Interaction_Handle>();
 
     /// <summary>Turns the player by a yaw angle and waits until the handle targets that object.</summary>
-    public static void Face(float yaw, string owner)
+    internal static void Face(float yaw, string owner)
     {
         Program.Execute($"press Look {yaw} 0");
         Assert.True(Engine.RunUntil(() => Handle.currentInteractable == Interactable(owner)), "targets " + owner);
@@ -117,8 +117,9 @@ public class InteractionTests
         timed.Execute(0, 0f, "");
         Engine.Frames(5);
         system.Cancel();
-        Assert.True(Engine.RunUntil(() => !timed.busy, 2f));
-        Assert.True(UnityEngine.Time.realtimeSinceStartup < 4f);
+        float cancelled = UnityEngine.Time.realtimeSinceStartup;
+        Assert.True(Engine.RunUntil(() => !timed.busy));
+        Assert.True(UnityEngine.Time.realtimeSinceStartup - cancelled < 0.5f);
 
         timed.progress_set = Progress_Setting.nocancel;
         timed.Execute(0, 0f, "");

@@ -39,9 +39,9 @@ public class OptionsTests
         Assert.True(Engine.RunUntil(() => Harness.Logged(LogType.Log, "Video settings saved.")));
 
         Harness.Restart();
-        Assert.True(Engine.RunUntil(() => VideoManager.Instance.GetFOV() == 90f));
-        Assert.Equal(1280, Screen.width);
+        Assert.True(Engine.RunUntil(() => Screen.width == 1280));
         Assert.Equal(720, Screen.height);
+        Assert.Equal(90f, VideoManager.Instance.GetFOV());
         Assert.Equal(0, QualitySettings.GetQualityLevel());
         Assert.False(Screen.fullScreen);
         Assert.Equal(0.5f, Grading().gain.value.w);
@@ -89,7 +89,8 @@ public class OptionsTests
         Engine.RunFor(0.2f);
 
         Harness.Restart();
-        Assert.True(Engine.RunUntil(() => ControlManager.instance.Settings.CameraSensX == 2.5f));
+        Assert.True(Engine.RunUntil(() => Harness.Logged(LogType.Log, "Input overrides applied from file.")));
+        Assert.Equal(2.5f, ControlManager.instance.Settings.CameraSensX);
         InputAction crouch = ControlManager.instance.PlayerInput.actions.FindAction("Crouch");
         ControlManager.instance.Settings.Rebind("Crouch", new InputBinding { path = "<Keyboard>/c", overridePath = "<Keyboard>/v" });
         Assert.Equal("<Keyboard>/v", crouch.bindings[0].overridePath);
