@@ -13,8 +13,8 @@ public class ConvertManager : MonoBehaviour
 
     void Awake()
     {
-        // A second instance destroys itself but still takes over Instance.
-        if (Instance != null) Destroy(gameObject);
+        // A second instance destroys itself and keeps the first.
+        if (Instance != null) { Destroy(gameObject); return; }
         Instance = this;
     }
 

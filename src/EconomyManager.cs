@@ -20,8 +20,8 @@ public class EconomyManager : MonoBehaviour
 
     void Awake()
     {
-        // A duplicate destroys itself, but Instance still points to the new object.
-        if (Instance != null) Destroy(gameObject);
+        // A duplicate destroys itself and keeps the first instance.
+        if (Instance != null) { Destroy(gameObject); return; }
         Instance = this;
     }
 

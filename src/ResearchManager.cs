@@ -125,6 +125,7 @@ public class ResearchManager : MonoBehaviour
             writer.Write(current != null ? System.Array.IndexOf(availableResearch, current) : -1);
             // -1 in both fields marks that no research was running.
             writer.Write(current != null ? dayStarted : -1);
+            writer.Write(current != null ? assignedLabours : 0);
         });
         Debug.Log("Forschung + Level mit Versionskontrolle gespeichert.");
     }
@@ -150,16 +151,17 @@ public class ResearchManager : MonoBehaviour
 
             int index = reader.ReadInt32();
             int savedDay = reader.ReadInt32();
+            int savedLabours = reader.ReadInt32();
             if (index >= 0 && index < availableResearch.Length)
             {
                 current = availableResearch[index];
                 dayStarted = savedDay;
+                assignedLabours = savedLabours;
+                effectiveDuration = Mathf.CeilToInt(current.days * current.labours / (float)savedLabours);
 
                 // Überprüfung, ob inzwischen ausreichend viele Tage vergangen sind
                 int daysElapsed = TimeManager.Instance.currentDay - dayStarted;
-                // This compares against research.days, not the labour-scaled duration, and neither
-                // assignedLabours nor effectiveDuration is restored when loading.
-                if (daysElapsed >= current.days)
+                if (daysElapsed >= effectiveDuration)
                 {
                     current.level += 1;
                     Debug.Log("Offline-Forschung abgeschlossen: " + current.name + " +1 Level");

@@ -96,9 +96,8 @@ public class TimeManager : MonoBehaviour
                 continue;
             }
 
-            // This loop only invokes OnNewDay and never increments currentDay, so it ends only
-            // when another path such as SkipToNextDay or the day rollover advances the day.
-            OnNewDay?.Invoke();
+            // Each pass starts the next day, so the loop ends once the given days have passed.
+            SkipToNextDay();
             await Task.Delay(50);
         }
     }

@@ -22,5 +22,15 @@ public class FileTests
         Assert.True(load.Result);
         Assert.Equal(42, number);
         Assert.Equal("text", text);
+
+        save = file.SaveAsync(writer => writer.Write((byte)1)); // replaces the whole file
+        Assert.True(UnityEngine.Engine.RunUntil(() => save.IsCompleted));
+        Assert.Equal(1, new FileInfo(file.GetPath()).Length);
+        Assert.True(file.Delete());
+        Assert.False(file.Delete());
+        load = file.LoadAsync(reader => number = -1);
+        Assert.True(UnityEngine.Engine.RunUntil(() => load.IsCompleted));
+        Assert.False(load.Result);
+        Assert.Equal(42, number);
     }
 }
