@@ -18,6 +18,7 @@ public static class Harness
     static Harness()
     {
         Debug.writeToConsole = false;
+        System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
         System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
         System.Threading.ThreadPool.SetMinThreads(16, 16); // the game's background tasks spin while waiting
 
