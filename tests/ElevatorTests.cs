@@ -77,5 +77,12 @@ public class ElevatorTests
         System.Threading.Thread.Sleep(100);
         Engine.Frames(3);
         Assert.Equal(Color.red, target.liveTexture.GetPixel(0, 0));
+
+        Scenes.Set(display, "refreshRate", 0f); // no copying at all
+        display.enabled = true;
+        Engine.RunFor(0.2f);
+        System.Threading.Thread.Sleep(100);
+        Engine.Frames(3);
+        Assert.Equal(default(Color), target.liveTexture.GetPixel(0, 0));
     }
 }
