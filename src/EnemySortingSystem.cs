@@ -64,7 +64,7 @@ public partial class EnemySortingSystem : SystemBase
             EntityManager.SetComponentData(enemies[i], tracking);
         }
 
-        Array.Sort((float[])distances.Clone(), order);
+        Array.Sort(distances, order);
         foreach (var enemy in order)
             SortedEnemies.Add(enemy);
 
