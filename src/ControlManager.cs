@@ -2,6 +2,8 @@ using System;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 
 /// <summary>
 /// Singleton that stores control bindings and mouse sensitivity in two binary files, one snapshot
@@ -39,11 +41,11 @@ public class ControlManager : MonoBehaviour
         }
     }
 
-    private void Start()
+    private async void Start()
     {
         // The defaults are captured before any custom file is loaded, so the snapshot holds the
         // overrides present at start rather than the custom ones.
-        SaveDefaultMapping();
+        await SaveDefaultMapping();
         
         if (!customMapping.Exists)
             return;
@@ -64,7 +66,7 @@ public class ControlManager : MonoBehaviour
     /// <summary>
     /// Save the default bindings informatino in Background
     /// </summary>
-    private async void SaveDefaultMapping()
+    private async Task SaveDefaultMapping()
     {
         if (defaultMapping.Exists) defaultMapping.Delete();
 
@@ -74,7 +76,7 @@ public class ControlManager : MonoBehaviour
         await defaultMapping.SaveAsync(writer =>
         {
             // Anzahl an Binding-Einträgen
-            writer.Write((ushort)inputSettings.buttonBindings.Count);
+            writer.Write(CountWrittenBindings());
 
             // ---------------------------------------------
             // Mouse Sensitivity (float)
@@ -197,7 +199,7 @@ public class ControlManager : MonoBehaviour
         // LoadMapping.
         await customMapping.SaveAsync(writer =>
         {
-            writer.Write((ushort)inputSettings.buttonBindings.Count);
+            writer.Write(CountWrittenBindings());
 
             // ---------------------------------------------
             // Mouse Sensitivity (float)
@@ -318,6 +320,13 @@ public class ControlManager : MonoBehaviour
     // ---------------------------------------------------------------
     // Helper
     // ---------------------------------------------------------------
+    /// <summary>
+    /// Number of entries whose action and binding part exist, the ones the save methods write
+    /// </summary>
+    private ushort CountWrittenBindings()
+        => (ushort)inputSettings.buttonBindings.Count(entry => playerInput.actions.FindAction(entry.actionName) is InputAction action
+            && GetBindingIndex(action, entry.bindingPart) >= 0);
+
     /// <summary>
     /// Returns the index of a binding that matches the given BindingPart
     /// </summary>

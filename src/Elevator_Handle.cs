@@ -71,6 +71,7 @@ public class Elevator_Handle : MonoBehaviour
         Button confirm = level_ui.rootVisualElement.Q<Button>("confirm");
         Button abort = level_ui.rootVisualElement.Q<Button>("abort");
         SliderInt value = level_ui.rootVisualElement.Q<SliderInt>("value");
+        level_select = value.value;
         // The callbacks are registered again on every call, so opening the panel several times
         // makes one click run the handler once per registration.
         abort.RegisterCallback<ClickEvent>(click =>

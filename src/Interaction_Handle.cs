@@ -247,9 +247,8 @@ public class Interaction_Handle : MonoBehaviour
     {
         if (GameManager.instance.locked)
             return;
-        // While Interaction_System is busy, only performed phases pass through, so started and
-        // canceled phases are dropped.
-        if (!context.performed && Interaction_System.instance.IsBusy())
+        // Only the performed phase runs the quick interaction, once per press.
+        if (!context.performed)
             return;
 
         if (currentInteractable == null || currentInteractable.quickInteract == null)

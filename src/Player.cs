@@ -48,6 +48,7 @@ public class Player : MonoBehaviour
 
         var playerControl = PlayerControl.instance;
         GameManager.instance.cam = Camera.GetComponent<UnityEngine.Camera>();
+        GameManager.instance.cam.fieldOfView = VideoManager.Instance.GetFOV();
         playerControl.SetPlayer(player, PO, ViewPoint, controller);
         playerControl.SetCamera(Camera, Camera_X, Camera_Y);
         playerControl.SetPlacement(Placement);

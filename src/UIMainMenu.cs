@@ -36,9 +36,9 @@ public class UIMainMenu : MonoBehaviour
 
     private void OnContinue(ClickEvent evt)
     {
-        // The menu is hidden before the economy and time managers are turned back on, which
+        // The menu is closed before the economy and time managers are turned back on, which
         // resumes the running game.
-        gameObject.SetActive(false);
+        UIManager.Instance.CloseMenu();
         AudioManager.Instance.Play(UISoundType.ButtonClick);
 
         // Spiel fortsetzen
@@ -48,7 +48,7 @@ public class UIMainMenu : MonoBehaviour
 
     private void OnNewGame(ClickEvent evt)
     {
-        gameObject.SetActive(false);
+        UIManager.Instance.CloseMenu();
         // Starts a new game by loading the fixed scene "OutdoorsScene", then activates the same
         // managers as Continue.
         LevelManager.instance.LoadLevel("OutdoorsScene");

@@ -51,6 +51,10 @@ public class ElevatorTests
         Program.Execute("click abort");
         Assert.False(Harness.Get<UIDocument>(elevator, "level_ui").enabled);
         Assert.Equal("-03", label.text);
+
+        elevator.Level_Select();
+        Program.Execute("click confirm"); // at the shown 0
+        Assert.Equal("00", label.text);
     }
 
     [Fact]

@@ -31,6 +31,11 @@ public class InteractionTests
 
         Face(90, "Supply Crate");
         Assert.Equal(1, deselected);
+        int inspections = 0;
+        Interactable("Supply Crate").quickInteract.Interact.AddListener((_, _, _) => inspections++);
+        Program.Execute("key <Keyboard>/f");
+        Assert.Equal(1, inspections); // once a press
+        Program.Execute("click Close");
         Face(-90, "Research Terminal");
 
         terminal.quickInteract.AddState(Inter_State.disabled);

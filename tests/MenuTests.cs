@@ -46,7 +46,7 @@ public class MenuTests
         var states = new List<bool>();
         UIManager.Instance.OnMenuStateChanged += states.Add;
 
-        Program.Execute("press Pause");
+        Program.Execute("key <Keyboard>/escape");
         Assert.False(Menu("pauseMenu").activeSelf); // not over the main menu
 
         Program.Execute("click Options");
@@ -57,22 +57,24 @@ public class MenuTests
         Assert.Equal(new[] { false, true, false, false, true }, states);
 
         Program.Execute("click Continue");
+        Assert.False(UIManager.Instance.IsMenuOpen);
         Engine.Frame();
         Assert.False(Cursor.visible);
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
 
-        UIManager.Instance.OpenResearch();
-        Program.Execute("press Pause");
-        Assert.False(Menu("pauseMenu").activeSelf); // not over another menu
-        UIManager.Instance.CloseMenu();
-        Program.Execute("press Pause");
+        Program.Execute("key <Keyboard>/escape");
         Assert.True(Menu("pauseMenu").activeSelf);
         Engine.Frame();
         Assert.True(Cursor.visible);
+        Program.Execute("key <Keyboard>/escape");
+        Assert.False(Menu("pauseMenu").activeSelf);
 
+        UIManager.Instance.OpenResearch();
+        Program.Execute("key <Keyboard>/escape");
+        Assert.False(Menu("pauseMenu").activeSelf); // not over another menu
         UIManager.Instance.CloseMenu();
         UIManager.Instance.OpenLast();
-        Assert.True(Menu("pauseMenu").activeSelf);
+        Assert.True(Menu("researchMenu").activeSelf);
 
         UIManager.Instance.ShowPopup("Saved");
         Engine.Frame();

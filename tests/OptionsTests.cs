@@ -18,7 +18,13 @@ public class OptionsTests
     [Fact]
     public void VideoPageAppliesChangesSavesOnLeavingAndTheNextStartAppliesThem()
     {
-        Harness.StartOutdoors();
+        Harness.StartMain();
+        Program.Execute("click Options");
+        Program.Execute("set FOV 83");
+        Program.Execute("click Back");
+        Program.Execute("click NewGame");
+        Assert.True(Engine.RunUntil(() => GameManager.instance.cam != null));
+        Assert.Equal(83f, GameManager.instance.cam.fieldOfView);
         UIManager.Instance.OpenOptions();
         string page = Program.Execute("look");
         Assert.Contains("DropdownField #Resolution label=\"Resolution\" value=\"1920x1080 @60Hz\"", page);
@@ -47,6 +53,9 @@ public class OptionsTests
         Assert.Equal(0.5f, Grading().gain.value.w);
         Harness.Get<Volume>(VideoManager.Instance, "globalVolume").profile.TryGet(out Bloom bloom);
         Assert.True(bloom.active);
+        Program.Execute("click NewGame");
+        Assert.True(Engine.RunUntil(() => GameManager.instance.cam != null));
+        Assert.Equal(90f, GameManager.instance.cam.fieldOfView);
     }
 
     [Fact]
@@ -56,6 +65,7 @@ public class OptionsTests
         Program.Execute("click Options");
         Program.Execute("click Controls");
         Assert.Contains("Label #KeyDisplayJump \"Space\"", Program.Execute("look"));
+        ControlManager.instance.Settings.buttonBindings.Insert(0, new InputBindingEntry { actionName = "Fly", displayName = "Fly" }); // not an action
         var page = Object.FindAnyObjectByType<UIControlOptions>();
         GameObject prompt = Harness.Get<GameObject>(page, "rebindPromptDocument"), success = Harness.Get<GameObject>(page, "rebindSuccessDocument");
 
@@ -104,5 +114,18 @@ public class OptionsTests
         ControlManager.instance.ResetToDefault();
         Assert.False(File.Exists(SaveFile("controls_custom")));
         Assert.True(Engine.RunUntil(() => crouch.bindings[0].overridePath == null));
+
+        for (int start = 0; start < 8; start++) // the defaults are captured before the custom file loads, every time
+        {
+            ControlManager.instance.SetMouseSensitivity(2f, 3f, 4f);
+            Assert.True(Engine.RunUntil(() => File.Exists(SaveFile("controls_custom"))));
+            Engine.RunFor(0.2f);
+            Harness.Restart();
+            InputSettings settings = ControlManager.instance.Settings;
+            Assert.True(Engine.RunUntil(() => settings.CameraSensY == 4f && Harness.Logged(LogType.Log, "Input overrides applied from file.")));
+            ControlManager.instance.ResetToDefault();
+            Assert.True(Engine.RunUntil(() => settings.CameraSensY != 4f));
+            Assert.Equal((1f, 1f, 1f), (settings.UISens, settings.CameraSensX, settings.CameraSensY));
+        }
     }
 }
