@@ -166,6 +166,7 @@ public class ResearchManager : MonoBehaviour
                     current.level += 1;
                     Debug.Log("Offline-Forschung abgeschlossen: " + current.name + " +1 Level");
                     current = null;
+                    assignedLabours = 0;
                 }
             }
             else

@@ -25,7 +25,8 @@ public static class ResourceConverter
             _ => ResourceType.AmmoSmall,
         };
 
-        int cost = Mathf.CeilToInt(1f / (1f - lossRate));
+        // Decimal keeps the float loss rate as written (0.8, not 0.79999995), so 0.8 costs 5.
+        int cost = (int)System.Math.Ceiling(1m / (1m - (decimal)lossRate));
         if (bundle[source] < cost) return false;
 
         bundle[source] -= cost;

@@ -7,18 +7,17 @@ using Unity.Mathematics;
 public static class RotationMath
 {
     /// <summary>
-    /// Yaw about world Y toward the direction's XZ heading; unchanged when the direction has no XZ length.
+    /// Turns toward the upright rotation facing the direction's XZ heading (no pitch, no roll), so a
+    /// tilted forward levels off; unchanged when the direction has no XZ length.
     /// </summary>
     public static quaternion SmoothHorizontalRotateTo(quaternion current, float3 direction, float dt, float speed)
     {
         if (math.lengthsq(direction.xz) < 1e-8f) return current;
 
-        float3 forward = math.forward(current);
-        float targetYaw = math.atan2(direction.x, direction.z);
-        float currentYaw = math.atan2(forward.x, forward.z);
-
-        float step = LimitedStep(targetYaw - currentYaw, math.radians(speed) * dt);
-        return math.mul(quaternion.RotateY(step), current);
+        quaternion target = quaternion.LookRotationSafe(new float3(direction.x, 0f, direction.z), math.up());
+        float angle = 2f * math.acos(math.min(math.abs(math.dot(current, target)), 1f));
+        float maxStep = math.radians(speed) * dt;
+        return angle <= maxStep ? target : math.slerp(current, target, maxStep / angle);
     }
 
     /// <summary>

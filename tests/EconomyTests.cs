@@ -92,6 +92,11 @@ public class EconomyTests
         Assert.True(convert.Convert(AmmoConversion.MediumToSmall, 1));
         Assert.Equal((2, 0, 1), (economy.current.ammoSmall, economy.current.ammoMedium, economy.current.ammoBig));
 
+        convert.SetLossRate(0.8f);
+        economy.current.ammoSmall = 5;
+        Assert.True(convert.Convert(AmmoConversion.SmallToMedium, 1)); // 1 / 0.2 = 5 small a medium
+        Assert.Equal((0, 1), (economy.current.ammoSmall, economy.current.ammoMedium));
+
         convert.SetLossRate(2f);
         Assert.Equal(1f, convert.globalLossRate);
         Assert.False(convert.Convert(AmmoConversion.BigToMedium, 1));

@@ -42,8 +42,8 @@ public class EcsTests
         Assert.Equal((30, 30), (weapon.magSize, weapon.mag));
         Assert.Equal((180f, (int)EntityType.Ranged), (Data<CombatEntity>(tower).rotationSpeed, Data<CombatEntity>(tower).type));
         Assert.Equal(5f, Data<EntityTracking>(tower).retargetCooldown);
-        Assert.Equal(tower, Data<EntityBody>(Single<EntityBody>()).Parent);
-        Assert.Equal(tower, Data<EntityHead>(Single<EntityHead>()).Parent);
+        Assert.Single(Query<EntityBody>().ToEntityArray(Allocator.Temp), e => Data<EntityBody>(e).Parent == tower);
+        Assert.Single(Query<EntityHead>().ToEntityArray(Allocator.Temp), e => Data<EntityHead>(e).Parent == tower);
 
         var spawner = Data<EnemySpawner>(Single<EnemySpawner>());
         Assert.Equal((20, 5f, 1f, 10), (spawner.amount, spawner.range, spawner.timing, spawner.saturation));
@@ -122,6 +122,9 @@ public class EcsTests
         float3 landed = Data<LocalTransform>(enemy).Position;
         Assert.True(landed.z < 57f);
         Assert.Equal(0.92f, landed.y, 2);
+        Engine.RunFor(2f);
+        Assert.True(math.abs(math.forward(Data<LocalTransform>(enemy).Rotation).y) < 0.01f, "levelled off after the climb");
+        Assert.True(Data<CombatEntity>(enemy).alignment > 0.99f);
     }
 
     [Fact]

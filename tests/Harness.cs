@@ -49,9 +49,9 @@ public static class Harness
             && !Get<UnityEngine.UIElements.UIDocument>(Interaction_UI.instance, "ProgressBar").gameObject.activeSelf));
     }
 
-    public static bool Logged(LogType type, string part)
+    public static bool Logged(LogType type, string part, int times = 1)
     {
-        lock (log) return log.Any(l => l.type == type && l.text.Contains(part));
+        lock (log) return log.Count(l => l.type == type && l.text.Contains(part)) >= times;
     }
 
     public static List<(LogType type, string text)> Errors()

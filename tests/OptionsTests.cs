@@ -42,7 +42,7 @@ public class OptionsTests
         Assert.Equal(0, QualitySettings.GetQualityLevel());
 
         Program.Execute("click Controls");
-        Assert.True(Engine.RunUntil(() => Harness.Logged(LogType.Log, "Video settings saved.")));
+        Assert.True(Engine.RunUntil(() => Harness.Logged(LogType.Log, "Video settings saved.", 2))); // after the save on leaving before New Game
 
         Harness.Restart();
         Assert.True(Engine.RunUntil(() => Screen.width == 1280));

@@ -46,6 +46,15 @@ public class ResearchTests
         Assert.False(research.IsResearching);
         research.availableResearch[0].level = 3;
         Assert.False(research.StartResearch(research.availableResearch[0], 5)); // maxed
+
+        Harness.Restart();
+        research = ResearchManager.instance;
+        TimeManager.Instance.currentDay = 20; // the saved research finished while the game was off
+        research.Load();
+        Assert.True(Engine.RunUntil(() => Harness.Logged(LogType.Log, "Forschung geladen.")));
+        Assert.Equal(1, research.availableResearch[1].level);
+        Assert.False(research.IsResearching);
+        Assert.Equal(0, research.AssignedLabours);
     }
 
     [Fact]
@@ -57,11 +66,11 @@ public class ResearchTests
 
         Program.Execute("click Create");
         Assert.False(missions.gameObject.activeSelf);
-        Assert.True(create.activeSelf);
+        Assert.True(create.activeInHierarchy);
         missions.Reset();
         Assert.True(missions.gameObject.activeSelf && !create.activeSelf);
         Program.Execute("click Running");
-        Assert.True(running.activeSelf && !missions.gameObject.activeSelf);
+        Assert.True(running.activeInHierarchy && !missions.gameObject.activeSelf);
 
         var mission = new ScavengeMission { people = 3, peopleLost = 5, startDay = TimeManager.Instance.currentDay, duration = 4 };
         Assert.Equal(0, mission.PeopleSurvived);

@@ -27,6 +27,7 @@ namespace Unity.Mathematics
         public static float sin(float x) => MathF.Sin(x);
         public static float cos(float x) => MathF.Cos(x);
         public static float atan2(float y, float x) => MathF.Atan2(y, x);
+        public static float acos(float x) => MathF.Acos(x);
         public static float radians(float x) => x * (PI / 180f);
         public static bool isfinite(float x) => float.IsFinite(x);
         public static bool4 isfinite(float4 x) => new bool4(isfinite(x.x), isfinite(x.y), isfinite(x.z), isfinite(x.w));
