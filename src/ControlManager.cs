@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 
 /// <summary>
@@ -70,44 +69,55 @@ public class ControlManager : MonoBehaviour
     {
         if (defaultMapping.Exists) defaultMapping.Delete();
 
+        await defaultMapping.SaveAsync(WriteMapping);
+    }
+
+    /// <summary>
+    /// Writes the sensitivity and the bindings that exist; both mapping files use it.
+    /// </summary>
+    private void WriteMapping(System.IO.BinaryWriter writer)
+    {
         // File layout: ushort entry count, three floats (UI, camera X, camera Y), then for each
         // entry a string action name, an int BindingPart and a string override path. LoadMapping
         // must read in the same order.
-        await defaultMapping.SaveAsync(writer =>
+        var entries = new List<(string actionName, BindingPart bindingPart, string overridePath)>();
+        for (int i = 0; i < inputSettings.buttonBindings.Count; i++)
         {
-            // Anzahl an Binding-Einträgen
-            writer.Write(CountWrittenBindings());
-
-            // ---------------------------------------------
-            // Mouse Sensitivity (float)
-            // ---------------------------------------------
-            writer.Write(inputSettings.UISens);
-            writer.Write(inputSettings.CameraSensX);
-            writer.Write(inputSettings.CameraSensY);
-
-            for (int i = 0; i < inputSettings.buttonBindings.Count; i++)
+            var entry = inputSettings.buttonBindings[i];
+            var action = playerInput.actions.FindAction(entry.actionName);
+            if (action == null)
             {
-                var entry = inputSettings.buttonBindings[i];
-                var action = playerInput.actions.FindAction(entry.actionName);
-                if (action == null)
-                {
-                    continue;
-                }
-
-                int idx = GetBindingIndex(action, entry.bindingPart);
-                if (idx < 0)
-                {
-                    continue;
-                }
-
-                string simplePath = action.bindings[idx].overridePath;
-                writer.Write(entry.actionName);
-                writer.Write((int)entry.bindingPart);
-                // A missing override is stored as an empty string, and OverrideOnStart skips empty
-                // paths, so that binding keeps its asset path.
-                writer.Write(simplePath ?? "");
+                continue;
             }
-        });
+
+            int idx = GetBindingIndex(action, entry.bindingPart);
+            if (idx < 0)
+            {
+                continue;
+            }
+
+            // overridePath enthält z. B. "<Keyboard>/w" oder "<Mouse>/leftButton". A missing
+            // override is stored as an empty string, and OverrideOnStart skips empty paths, so
+            // that binding keeps its asset path.
+            entries.Add((entry.actionName, entry.bindingPart, action.bindings[idx].overridePath ?? ""));
+        }
+
+        // Anzahl an Binding-Einträgen: only the entries written below are counted.
+        writer.Write((ushort)entries.Count);
+
+        // ---------------------------------------------
+        // Mouse Sensitivity (float)
+        // ---------------------------------------------
+        writer.Write(inputSettings.UISens);
+        writer.Write(inputSettings.CameraSensX);
+        writer.Write(inputSettings.CameraSensY);
+
+        foreach (var (actionName, bindingPart, overridePath) in entries)
+        {
+            writer.Write(actionName);
+            writer.Write((int)bindingPart);
+            writer.Write(overridePath);
+        }
     }
     /// <summary>
     /// Load Binding information in Background and apply it on main-thru
@@ -195,42 +205,9 @@ public class ControlManager : MonoBehaviour
     /// </summary>
     public async void SaveCustomMapping()
     {
-        // Same layout as SaveDefaultMapping, so ResetToDefault can read either file with
-        // LoadMapping.
-        await customMapping.SaveAsync(writer =>
-        {
-            writer.Write(CountWrittenBindings());
-
-            // ---------------------------------------------
-            // Mouse Sensitivity (float)
-            // ---------------------------------------------
-            writer.Write(inputSettings.UISens);
-            writer.Write(inputSettings.CameraSensX);
-            writer.Write(inputSettings.CameraSensY);
-            
-            // Now store each binding override
-            for (int i = 0; i < inputSettings.buttonBindings.Count; i++)
-            {
-                var entry = inputSettings.buttonBindings[i];
-                var action = playerInput.actions.FindAction(entry.actionName);
-                if (action == null)
-                {
-                    continue;
-                }
-
-                int index = GetBindingIndex(action, entry.bindingPart);
-                if (index < 0)
-                {
-                    continue;
-                }
-
-                // overridePath enthält z. B. "<Keyboard>/w" oder "<Mouse>/leftButton"
-                string overridePath = action.bindings[index].overridePath;
-                writer.Write(entry.actionName);
-                writer.Write((int)entry.bindingPart);
-                writer.Write(overridePath ?? "");
-            }
-        });
+        // Written by WriteMapping like the default file, so ResetToDefault can read either file
+        // with LoadMapping.
+        await customMapping.SaveAsync(WriteMapping);
     }
 
     /// <summary>
@@ -320,13 +297,6 @@ public class ControlManager : MonoBehaviour
     // ---------------------------------------------------------------
     // Helper
     // ---------------------------------------------------------------
-    /// <summary>
-    /// Number of entries whose action and binding part exist, the ones the save methods write
-    /// </summary>
-    private ushort CountWrittenBindings()
-        => (ushort)inputSettings.buttonBindings.Count(entry => playerInput.actions.FindAction(entry.actionName) is InputAction action
-            && GetBindingIndex(action, entry.bindingPart) >= 0);
-
     /// <summary>
     /// Returns the index of a binding that matches the given BindingPart
     /// </summary>
