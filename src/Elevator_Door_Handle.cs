@@ -30,7 +30,7 @@ public class Elevator_Door_Handle : MonoBehaviour
         // Original local positions are captured once here, so the door must start closed when the
         // scene loads, or "closed" will mean wherever it stood at that moment.
         Pos_Main_Ori = Door_Main.transform.localPosition;
-        if (Door_Main.transform.GetChild(0))
+        if (Door_Main.transform.childCount > 0)
         {
             // The sub door is always replaced by the main door's first child, whatever was
             // assigned in the Inspector.
@@ -41,7 +41,7 @@ public class Elevator_Door_Handle : MonoBehaviour
         if (Door_Main_2 != null)
         {
             Pos_Main_Ori_2 = Door_Main_2.transform.localPosition;
-            if (Door_Main_2.transform.GetChild(0) != null)
+            if (Door_Main_2.transform.childCount > 0)
             {
                 Door_Sub_2 = Door_Main_2.transform.GetChild(0).gameObject;
                 Pos_Sub_Ori_2 = Door_Sub_2.transform.localPosition;
@@ -61,14 +61,14 @@ public class Elevator_Door_Handle : MonoBehaviour
     [ContextMenu("Open Door")]
     public void Door_Open()
     {
-        // The assignment inside the argument records the new state before sliding, even if
-        // Door_Slide then returns early because busy is set.
-        Door_Slide(open = true);
+        // Door_Slide records the new state only when the slide starts, so a call while busy
+        // changes nothing.
+        Door_Slide(true);
     }
     [ContextMenu("Close Door")]
     public void Door_Close()
     {
-        Door_Slide(open = false);
+        Door_Slide(false);
     }
     void Door_Slide(bool open)
     {
@@ -77,6 +77,7 @@ public class Elevator_Door_Handle : MonoBehaviour
         // open or close.
         door_value = 0;
         busy = true;
+        this.open = open;
         StartCoroutine(Slide(open));
     }
     IEnumerator Slide(bool open)

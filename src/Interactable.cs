@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -24,8 +25,9 @@ public class Interactable : MonoBehaviour
         // Re-enabling the object adds duplicates.
         if (transform.childCount != 0)
         {
-            // Look for all Interaction components attached to this object.
-            Interaction[] newInteractions = transform.GetComponentsInChildren<Interaction>();
+            // Look for the interactions of the Interactables on the children (Interaction is a
+            // serializable class, not a Component, so they are held by Interactables).
+            Interaction[] newInteractions = transform.GetComponentsInChildren<Interactable>().Where(child => child != this).SelectMany(child => child.Interactions).ToArray();
 
             if (newInteractions != null)
             {

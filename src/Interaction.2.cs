@@ -3,21 +3,22 @@ using UnityEngine;
 
 #region Enums
 /// <summary>
-/// Underlying values follow declaration order, so reordering changes serialized values.
+/// Bit flags, so AddState and RemoveState can combine and clear the states one by one.
 /// </summary>
+[Flags]
 public enum Inter_State
 {
     [Tooltip("No special state applied.")]
-    none,
+    none = 0,
 
     [Tooltip("The interaction is locked and cannot be accessed.")]
-    locked,
+    locked = 1,
 
     [Tooltip("The interaction is disabled and not usable.")]
-    disabled,
+    disabled = 2,
 
     [Tooltip("The interaction is hidden from the user.")]
-    hidden
+    hidden = 4
 }
 
 /// <summary>

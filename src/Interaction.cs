@@ -44,7 +44,7 @@ public class Interaction
     [Tooltip("Event triggered when the interaction executes with specified parameters.")]
     public UnityEvent<int, float, string> Interact;	// event containing different input variabels.
 
-    [Tooltip("Returns true if the interaction is done executing.")]
+    // Returns true if the interaction is done executing.
     public bool done => !busy;          				// Returns true if the interaction is done.
     
 
@@ -107,13 +107,13 @@ public class Interaction
     
     
     
-    [Tooltip("Adds a new state to the interaction.")]
+    // Adds a new state to the interaction.
     public void AddState(Inter_State newState) => state |= newState;
     
-    [Tooltip("Removes a specific state from the interaction.")]
+    // Removes a specific state from the interaction.
     public void RemoveState(Inter_State removeState) => state &= ~removeState;
 
-    [Tooltip("Assigns a text to a specific category in the info_text struct.")]
+    // Assigns a text to a specific category in the info_text struct.
     public void SetInfo(string text, string category)
     {
         // Matching is case-insensitive. There is no case for "canceling", so that text can only be
@@ -131,17 +131,17 @@ public class Interaction
         }
     }
     
-    [Tooltip("Resets the interaction progress to 0%.")]
+    // Resets the interaction progress to 0%.
     public void ResetProgress() => progress = 0;
 
-    [Tooltip("Sets the progress percentage of the interaction.")]
+    // Sets the progress percentage of the interaction.
     /// <summary>
     /// Sets the progress percentage of the interaction manually.
     /// </summary>
     /// <param name="pr">The percentage value to set.</param>
     public float SetProgress(float pr) => progress = pr;
     
-    [Tooltip("Gets the current progress of the interaction.")]
+    // Gets the current progress of the interaction.
     /// <summary>
     /// Gets the current progress of the interaction.
     /// </summary>

@@ -149,8 +149,8 @@ public class Interaction_Handle : MonoBehaviour
 
         Interactable closestInteractable = null;
 
-        // If a center hit exists, prefer it
-        if (Physics.SphereCast(sphereCenter, interactionRadius, Vector3.forward, out RaycastHit centerHit, 0f, interactableLayer))
+        // If a center hit exists, prefer it: the first hit along the view, in reach
+        if (Physics.SphereCast(sphereCenter, interactionRadius, playerCamera.forward, out RaycastHit centerHit, interactionRange, interactableLayer))
         {
             Interactable centerInteractable = centerHit.collider.GetComponentInChildren<Interactable>();
             // Candidates whose parent is not visible are skipped. Parent must exist, or this
@@ -235,7 +235,7 @@ public class Interaction_Handle : MonoBehaviour
             Gizmos.DrawSphere(hit.point + hit.normal * 0.2f, 0.1f);
         }
         // Also test a forward-only SphereCast from the projected center
-        if (Physics.SphereCast(sphereCenter, interactionRadius, Vector3.forward, out RaycastHit centerHit, 0f, interactableLayer))
+        if (Physics.SphereCast(sphereCenter, interactionRadius, playerCamera.forward, out RaycastHit centerHit, interactionRange, interactableLayer))
         {
             Gizmos.color = Color.cyan;
             Gizmos.DrawSphere(centerHit.point, 0.25f);

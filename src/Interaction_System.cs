@@ -29,7 +29,8 @@ public class Interaction_System : MonoBehaviour
 
     public void Progression(Interaction interaction)
     {
-        if (interaction.busy) return;
+        // One timed interaction at a time: a second one is not started while another runs.
+        if (interaction.busy || busy) return;
         // Not awaited, so the caller returns at once while the timer runs.
         ProgressionAsync(interaction);
     }
@@ -42,11 +43,13 @@ public class Interaction_System : MonoBehaviour
         canceling = false;
         // Read but not used below; whether a bar shows is left to the interaction.
         bool progressbar = interaction.progress_set.HasFlag(Progress_Setting.progressbar);
+        try
         {
             
             float startTime = Time.realtimeSinceStartup;
             float duration = interaction.time;
-            await Task.Run(async () =>
+            // The loop runs on the main thread, where the engine's time may be read; each
+            // Task.Yield waits for the next frame.
             {
                 // Stops when the duration has passed, or when a cancel is requested and the
                 // interaction does not carry the nocancel flag.
@@ -60,7 +63,12 @@ public class Interaction_System : MonoBehaviour
 
                     await Task.Yield();
                 }
-            });
+            }
+        }
+        catch (System.Exception e)
+        {
+            // A fault is reported, and the run is still ended below so nothing stays busy.
+            Debug.LogException(e);
         }
 
         // Progress is reset to zero whether the run finished or was cancelled.

@@ -32,9 +32,9 @@ public class MouseTracking : MonoBehaviour
     }
 
     public void OnPoint( InputAction.CallbackContext context ) {
-        // Reads the mouse directly instead of the callback value, so only a mouse updates the
-        // position.
-        Position = Mouse.current.position.ReadValue();
+        // Reads the callback's value, so any pointer bound to the action updates the position,
+        // also where no mouse is connected.
+        Position = context.ReadValue<Vector2>();
     }
 
     public Vector2 GetPosition() {

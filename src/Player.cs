@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Hands its scene references to the PlayerControl singleton when enabled, so PlayerControl can
+/// Hands its scene references to the PlayerControl singleton when it starts, so PlayerControl can
 /// exist before the player object.
 /// </summary>
 public class Player : MonoBehaviour
@@ -29,10 +29,10 @@ public class Player : MonoBehaviour
     CharacterController controller;
     [SerializeField]
     Animator animator;
-    void OnEnable()
+    void Start()
     {
-        // PlayerControl sets instance in its Start, so a Player enabled earlier in the same frame
-        // finds null here and never registers.
+        // PlayerControl sets instance in its Awake, and every Awake of a scene runs before its
+        // Starts, so a PlayerControl in the same scene is found here.
         if (PlayerControl.instance == null)
         {
             Debug.LogError("PlayerControl.instance is not initialized yet. Ensure PlayerControl exists and is enabled before Player.");

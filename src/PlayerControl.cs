@@ -89,6 +89,7 @@ public class PlayerControl : MonoBehaviour
     }
     Task currentCrouchTask;
     Task currentLeanTask;
+    int leanRequest; // counts lean interpolations, so an older one stops once a newer one starts
 
     public enum Move_State
     {
@@ -98,8 +99,9 @@ public class PlayerControl : MonoBehaviour
         Crouch,
         Crawl,
     }
-    private void Start()
+    private void Awake()
     {
+        // Set in Awake, so a Player in the same scene finds it in its Start.
         instance = this;
     }
     /// <summary>
@@ -188,7 +190,8 @@ public class PlayerControl : MonoBehaviour
     public void OnMove(InputAction.CallbackContext context)
     {
         if (!context.performed && !context.canceled) return;
-        if (locked) return;
+        // A release always passes, so a key let go while the game is locked stops the player.
+        if (locked && !context.canceled) return;
         Vector2 vec = context.ReadValue<Vector2>();
         direction.x = vec.x;
         direction.y = vec.y;
@@ -196,8 +199,9 @@ public class PlayerControl : MonoBehaviour
 
     public void OnWalk(InputAction.CallbackContext context)
     {
-        if (!grounded) return;
-        if (locked) return;
+        // A release passes in the air and while locked, so the state never outlasts the key.
+        if (!grounded && !context.canceled) return;
+        if (locked && !context.canceled) return;
         if (context.performed)
             move_state = Move_State.Walk;
         else if (context.canceled && move_state == Move_State.Walk)
@@ -205,7 +209,7 @@ public class PlayerControl : MonoBehaviour
     }
     public void OnCrouch(InputAction.CallbackContext context)
     {
-        if (!grounded || locked || PO == null) return;
+        if ((!grounded || locked) && !context.canceled || PO == null) return;
 
         if (context.performed)
         {
@@ -232,7 +236,8 @@ public class PlayerControl : MonoBehaviour
 
     public async void OnCrouchAdjust(InputAction.CallbackContext context)
     {
-        if (locked || PO == null) return;
+        // The wheel sets the crouch depth only while crouching.
+        if (locked || PO == null || move_state != Move_State.Crouch) return;
 
         // Get scroll wheel input
         Vector2 scrollInput = context.ReadValue<Vector2>();
@@ -307,8 +312,8 @@ public class PlayerControl : MonoBehaviour
     }
     public void OnCrawl(InputAction.CallbackContext context)
     {
-        if (!grounded) return;
-        if (locked) return;
+        if (!grounded && !context.canceled) return;
+        if (locked && !context.canceled) return;
         if (context.performed)
             move_state = Move_State.Crawl;
         else if (context.canceled && move_state == Move_State.Crawl)
@@ -317,8 +322,8 @@ public class PlayerControl : MonoBehaviour
     public void OnSprint(InputAction.CallbackContext context)
     {
         // Sprint starts only from Move_State.None, so walking, crouching or crawling first blocks
-        // it.
-        if (!grounded || move_state != Move_State.None || locked ) return;
+        // it; a release always ends a sprint.
+        if (context.performed && (!grounded || move_state != Move_State.None || locked)) return;
         if (context.performed)
         {
             crouch_step = 1;
@@ -350,6 +355,7 @@ public class PlayerControl : MonoBehaviour
     async Task UpdateLeanLayerAsync(float targetLean)
     {
         if (animator == null || leanSpeedCurve == null) return;
+        int request = ++leanRequest;
 
         // Starts from the last value written, so a lean reversed partway through blends from its
         // current position.
@@ -357,7 +363,7 @@ public class PlayerControl : MonoBehaviour
         float duration = leanSpeedCurve.keys[leanSpeedCurve.length - 1].time; // Duration of the curve in seconds
         float time = 0f;
 
-        while (time < duration)
+        while (time < duration && request == leanRequest)
         {
             time += Time.deltaTime;
             float curveFactor = leanSpeedCurve.Evaluate(time); // Get the curve value at the current time
@@ -367,6 +373,7 @@ public class PlayerControl : MonoBehaviour
 
             await Task.Yield();
         }
+        if (request != leanRequest) return; // a newer lean took over
 
         animator.SetFloat("Lean", targetLean);
         currentLeanValue = targetLean;
@@ -435,9 +442,9 @@ public class PlayerControl : MonoBehaviour
             if (!grounded)
             velocity.z += grav * delta;
 
-        // A jump ends on the first physics step that finds ground, which can be the same step the
-        // jump began if the box cast still hits.
-        if (jumping && grounded)
+        // A jump ends on the first physics step that finds ground once the player no longer rises,
+        // so the step the jump began does not end it while the box cast still hits.
+        if (jumping && grounded && velocity.z <= 0)
         {
             jumping = false;
             jump_time = 0;

@@ -26,6 +26,24 @@ public class ElevatorTests
         elevator.Switch_Door();
         Assert.True(Engine.RunUntil(() => !elevator.state.HasFlag(Elevator_Handle.State.busy)));
         Assert.Equal((l0, li0, r0), (left.localPosition, leftInner.localPosition, right.localPosition));
+
+        // Leaves without inner leaves; a close while opening is ignored, so the door's own switch
+        // (its "Switch Door" menu) closes it next.
+        GameObject single = new GameObject("Single"), other = new GameObject("Other");
+        other.transform.localPosition = Vector3.right;
+        var doors = new GameObject("Doors").AddComponent<Elevator_Door_Handle>();
+        (doors.door_way, doors.door_speed) = (0.6f, 1.2f);
+        Scenes.Set(doors, "Door_Main", single);
+        Scenes.Set(doors, "Door_Main_2", other);
+        Engine.Frame();
+        doors.Door_Open();
+        Engine.Frames(2);
+        doors.Door_Close();
+        Assert.True(Engine.RunUntil(() => !doors.busy));
+        Assert.Equal(Vector3.right * 1.6f, other.transform.localPosition);
+        typeof(Elevator_Door_Handle).GetMethod("Switch_Door", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(doors, null);
+        Assert.True(Engine.RunUntil(() => !doors.busy));
+        Assert.Equal((Vector3.zero, Vector3.right), (single.transform.localPosition, other.transform.localPosition));
     }
 
     [Fact]

@@ -156,6 +156,10 @@ public class InteractionTests
         Assert.Equal(Inter_State.none, interaction.state);
         interaction.AddState(Inter_State.disabled);
         Assert.Equal(Inter_State.disabled, interaction.state);
+        interaction.AddState(Inter_State.locked);
+        Assert.False(interaction.state.HasFlag(Inter_State.hidden)); // states combine one by one
+        interaction.RemoveState(Inter_State.disabled);
+        Assert.Equal(Inter_State.locked, interaction.state);
 
         interaction.SetInfo("done", "Completion");
         interaction.SetInfo("stop", "cancel");
@@ -163,6 +167,18 @@ public class InteractionTests
         interaction.SetInfo("x", "canceling");
         Assert.True(Harness.Logged(LogType.Warning, "Invalid category specified in SetInfo."));
         Assert.Equal("c", interaction.info_text.canceling);
+
+        // An Interactable gathers the interactions of the Interactables on its children.
+        var owner = new GameObject("Owner");
+        owner.SetActive(false);
+        var top = new GameObject("Interactable");
+        top.transform.SetParent(owner.transform);
+        var gathering = top.AddComponent<Interactable>();
+        var part = new GameObject("Part");
+        part.transform.SetParent(top.transform);
+        part.AddComponent<Interactable>().Interactions.Add(interaction);
+        owner.SetActive(true);
+        Assert.Same(interaction, Assert.Single(gathering.Interactions));
     }
 
     [Fact]

@@ -28,6 +28,7 @@ public class PlayerTests
         Assert.Equal(2f, Moved(null), 2);           // run 4 m/s
         Assert.Equal(1f, Moved("Walk"), 2);         // 2 m/s
         Assert.Equal(3f, Moved("Sprint"), 2);       // 6 m/s
+        Assert.Equal(2f, Moved(null), 2);           // released: running again
         Assert.Equal(0.5f, Moved("Crouch"), 2);     // 1 m/s
         Assert.Equal(0.25f, Moved("Crawl"), 2);     // 0.5 m/s
         Program.Execute("release Move");
@@ -39,6 +40,11 @@ public class PlayerTests
         Assert.True(top > 0.3f, $"jumped {top}");
         Engine.RunFor(1f);
         Assert.Equal(0f, Rig.position.y, 2);
+        Program.Execute("press Move 0 1");
+        Program.Execute("press Jump");
+        Assert.Equal(1.2f, Moved(null, 0.2f), 2);   // run 4 + jump 2 m/s
+        Program.Execute("release Move");
+        Engine.RunFor(1f);
 
         Program.Execute("press Look 30 20");
         Assert.Equal(75f, Rig.rotation.eulerAngles.y, 2);
@@ -47,9 +53,31 @@ public class PlayerTests
         Program.Execute("press Look 0 500");
         Assert.Equal(270f, cameraX.localRotation.eulerAngles.x, 2); // clamped at -90
 
+        Program.Execute("press Move 0 1");
+        UIManager.Instance.OpenOptions();
+        Program.Execute("release Move");            // let go while a menu locks the game
+        UIManager.Instance.CloseMenu();
+        Assert.Equal(0f, Moved(null), 3);
         UIManager.Instance.OpenOptions();
         Program.Execute("press Move 0 1");
         Assert.Equal(0f, Moved(null), 3);
+    }
+
+    [Fact]
+    public void APlayerControlInTheLevelItselfTakesThePlayer()
+    {
+        Harness.StartMain();
+        PlayerControl.instance = null;
+        UnityEngine.SceneManagement.SceneManager.RegisterScene("Level", () =>
+        {
+            typeof(Scenes).GetMethod("BuildOutdoors", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, null);
+            new GameObject("PlayerControl").AddComponent<PlayerControl>();
+        });
+        var load = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("Level", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+        Assert.True(Engine.RunUntil(() => load.isDone));
+        Engine.Frame();
+        Assert.Same(Rig.gameObject, Harness.Get<GameObject>(PlayerControl.instance, "Player"));
+        Assert.Empty(Harness.Errors());
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 // Stand-in for Unity's UnityEngine.Time: one fixed step per frame of the stand-in player loop (not Unity's code).
+// As in Unity, the frame's times can only be read on the main thread (the thread that reset the engine).
 namespace UnityEngine
 {
     public static class Time
@@ -6,28 +7,40 @@ namespace UnityEngine
         public const float step = 0.02f;
 
         static volatile float realtime;
+        static float time_, unscaledTime_;
+        static int frameCount_;
+        static int mainThread = System.Environment.CurrentManagedThreadId;
 
-        public static float deltaTime => step;
-        public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup => realtime;
+        static T MainThread<T>(T value, string name) => System.Environment.CurrentManagedThreadId == mainThread ? value
+            : throw new UnityException($"get_{name} can only be called from the main thread.");
+
+        public static float deltaTime => MainThread(step, nameof(deltaTime));
+        public static float time => MainThread(time_, nameof(time));
+        public static float unscaledTime => MainThread(unscaledTime_, nameof(unscaledTime));
+        public static float realtimeSinceStartup => MainThread(realtime, nameof(realtimeSinceStartup));
         public static double realtimeSinceStartupAsDouble => realtime;
-        public static int frameCount { get; private set; }
+        public static int frameCount => MainThread(frameCount_, nameof(frameCount));
 
         internal static void Advance()
         {
-            frameCount++;
-            time += step;
-            unscaledTime += step;
+            frameCount_++;
+            time_ += step;
+            unscaledTime_ += step;
             realtime += step;
         }
 
         internal static void Reset()
         {
-            frameCount = 0;
-            time = 0;
-            unscaledTime = 0;
+            mainThread = System.Environment.CurrentManagedThreadId;
+            frameCount_ = 0;
+            time_ = 0;
+            unscaledTime_ = 0;
             realtime = 0;
         }
+    }
+
+    public class UnityException : System.Exception
+    {
+        public UnityException(string message) : base(message) { }
     }
 }
