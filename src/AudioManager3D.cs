@@ -45,6 +45,7 @@ public class AudioManager3D : MonoBehaviour
     /// has only just started is not cut off first.
     /// </summary>
     private int next; // Round-Robin für One-Shots
+    private AsyncOperationHandle<IList<SoundObject>> loadHandle; // the label's load of the last enable
 
     private void Awake() => Instance = this;
 
@@ -78,7 +79,9 @@ public class AudioManager3D : MonoBehaviour
         lastNear.Clear();
         lastFar.Clear();
 
-        var handle = Addressables.LoadAssetsAsync<SoundObject>(addressablesLabel, null);
+        // The load of an earlier enable is released before the label is loaded again.
+        if (loadHandle.IsValid()) Addressables.Release(loadHandle);
+        var handle = loadHandle = Addressables.LoadAssetsAsync<SoundObject>(addressablesLabel, null);
         IList<SoundObject> list = null;
         try
         {

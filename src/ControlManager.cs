@@ -54,8 +54,8 @@ public class ControlManager : MonoBehaviour
 
     void Update()
     {
-        // LoadMapping reads on a background task and only raises this flag, so binding overrides
-        // are applied here on the main thread.
+        // LoadMapping only raises this flag once the file is read, so binding overrides are
+        // applied here, in the next frame's Update.
         if (applyPending)
         {
             applyPending = false;
@@ -144,8 +144,7 @@ public class ControlManager : MonoBehaviour
             float ui = reader.ReadSingle();
             float x = reader.ReadSingle();
             float y = reader.ReadSingle();
-            // Sensitivity is set from the background task, not on the main thread like the binding
-            // overrides.
+            // Sensitivity is set while the file is read, before the binding overrides are applied.
             inputSettings.SetSensitivity(ui, x, y);
 
             loadedOverrides.Clear();

@@ -46,6 +46,7 @@ public class DisplayManager : MonoBehaviour
             {
                 // CopyTexture needs the same size, so the copy target is made from the
                 // RenderTexture's dimensions.
+                if (d.liveTexture != null) Destroy(d.liveTexture); // the copy of the last enable
                 d.liveTexture = new Texture2D(d.texture.width, d.texture.height, TextureFormat.RGBA32, false);
                 d.liveTexture.Apply();
             }

@@ -300,6 +300,9 @@ public partial struct EntityMoverSystem : ISystem
             transform.Position = nextPos;
 
             entity.velocityY = vy;
+            // The entity itself turns, so its rotation and body rotation are the same and a body
+            // part keeps no turn of its own.
+            entity.rotation = transform.Rotation;
             entity.bodyRotation = transform.Rotation;
             entity.position = nextPos;
 

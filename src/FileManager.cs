@@ -45,14 +45,14 @@ public class FileManager
         // inside readAction reach the awaiting caller.
         if (!File.Exists(path)) return false;
 
-        await Task.Run(() =>
+        // The file is read in the background; readAction then runs on the caller's thread, where
+        // it may use the engine (instantiate objects, read names).
+        byte[] data = await Task.Run(() => File.ReadAllBytes(path));
+        using (MemoryStream ms = new MemoryStream(data))
+        using (BinaryReader reader = new BinaryReader(ms))
         {
-            using (FileStream fs = new FileStream(path, FileMode.Open))
-            using (BinaryReader reader = new BinaryReader(fs))
-            {
-                readAction(reader);
-            }
-        });
+            readAction(reader);
+        }
 
         return true;
     }

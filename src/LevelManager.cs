@@ -59,7 +59,7 @@ public class LevelManager : MonoBehaviour
         if (sceneName != "MainMenu")
         {
             Interaction_UI.instance?.UpdateProgressUI(100f);
-            await Interaction_UI.instance?.HideProgressDialog(true);
+            if (Interaction_UI.instance != null) await Interaction_UI.instance.HideProgressDialog(true);
         }
 
         // Runs after the dialog is hidden, so the UI reset sees the new scene as already active.

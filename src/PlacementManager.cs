@@ -316,9 +316,8 @@ public class PlacementManager : MonoBehaviour
 
     public async void LoadPlacement(FileManager file)
     {
-        // Only the list is cleared here; objects already in the scene stay unless
-        // ClearAllPlacements ran first.
-        placedObjects.Clear();
+        // Objects placed before are removed with the list, so the file's objects replace them.
+        ClearAllPlacements();
 
         await file.LoadAsync(reader =>
         {

@@ -141,13 +141,14 @@ public class ResearchManager : MonoBehaviour
         await researchFile.LoadAsync(reader =>
         {
             ushort count = reader.ReadUInt16();
-            // If the saved count is larger than the array, the extra levels are left unread; the
-            // index read that follows then picks up level data.
+            // If the saved count is larger than the array, the extra levels are read past, so the
+            // index that follows is read from its own place.
             int loadCount = Mathf.Min(count, availableResearch.Length);
             for (int i = 0; i < loadCount; i++)
             {
                 availableResearch[i].level = reader.ReadInt32();
             }
+            for (int i = loadCount; i < count; i++) reader.ReadInt32();
 
             int index = reader.ReadInt32();
             int savedDay = reader.ReadInt32();

@@ -43,6 +43,9 @@ public class TimeManager : MonoBehaviour
         await RunDayCycleAsync();
     }
 
+    // The day loop ends with the object.
+    private void OnDestroy() => isRunning = false;
+
     // 🌀 Haupt-Loop
     public async Task RunDayCycleAsync()
     {

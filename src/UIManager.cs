@@ -140,12 +140,11 @@ public class UIManager : MonoBehaviour
     {
         if (lastMenu != null)
         {
-            // currentMenu is set before CloseMenu so that CloseMenu copies lastMenu back into
-            // lastMenu. The previous menu is then reopened, and after that OpenMenu makes the menu
-            // that was just shown the new lastMenu.
-            currentMenu = lastMenu;
+            // CloseMenu makes the menu being left the new lastMenu, and OpenMenu, which closes
+            // first, keeps it there while the previous menu is reopened.
+            GameObject previous = lastMenu;
             CloseMenu();
-            OpenMenu(currentMenu);
+            OpenMenu(previous);
         }
         else CloseMenu();
     }

@@ -103,6 +103,8 @@ public class VideoManager : MonoBehaviour
         int index = QualityLevels.IndexOf(q);
         if (index >= 0)
             QualitySettings.SetQualityLevel(index);
+        // A quality level brings its own VSync count, so the chosen VSync is applied again.
+        QualitySettings.vSyncCount = vSync ? 1 : 0;
     }
 
     public void SetFOV(float value)

@@ -39,6 +39,12 @@ public class EconomyTests
         var wait = time.WaitDays(3);
         Assert.True(Engine.RunUntil(() => wait.IsCompleted, 5f));
         Assert.Equal((5, 5), (time.currentDay, newDays));
+
+        Object.Destroy(time.gameObject);
+        Engine.Frame();
+        float stopped = time.timeOfDay;
+        Engine.RunFor(0.2f);
+        Assert.Equal(stopped, time.timeOfDay); // the clock ends with its object
     }
 
     [Fact]

@@ -76,6 +76,14 @@ public class MenuTests
         UIManager.Instance.OpenLast();
         Assert.True(Menu("researchMenu").activeSelf);
 
+        UIManager.Instance.OpenPauseMenu();
+        UIManager.Instance.OpenOptions();
+        Program.Execute("click Back");
+        Assert.True(Menu("pauseMenu").activeSelf);
+        UIManager.Instance.CloseMenuOpenLast(); // back again: to the options just left
+        Assert.True(Menu("optionsMenu").activeSelf);
+        UIManager.Instance.CloseMenu();
+
         UIManager.Instance.ShowPopup("Saved");
         Engine.Frame();
         Label message = Harness.Get<UIDocument>(Interaction_UI.instance, "Dialog").rootVisualElement.Q<Label>();
@@ -112,5 +120,10 @@ public class MenuTests
         LevelManager.instance.UnloadCurrentLevel();
         Assert.True(Engine.RunUntil(() => !SceneManager.GetSceneByName("MainMenu").isLoaded));
         Assert.Null(Harness.Get<string>(LevelManager.instance, "currentLoadedScene"));
+
+        Interaction_UI.instance = null; // a level loaded without the interaction UI
+        bool completed = false;
+        LevelManager.instance.LoadLevel(Scenes.Outdoors, () => completed = true);
+        Assert.True(Engine.RunUntil(() => completed));
     }
 }

@@ -75,6 +75,10 @@ public class PlacementTests
         placement.LoadPlacement(file);
         Assert.True(Engine.RunUntil(() => Placed() == 1));
         Assert.True(Harness.Logged(LogType.Warning, "Prefab mit ID 'Crate Stack' nicht gefunden."));
+        placement.LoadPlacement(file); // again: the file's objects replace those placed
+        Assert.True(Engine.RunUntil(() => Harness.Logged(LogType.Warning, "Prefab mit ID 'Crate Stack' nicht gefunden.", 2)));
+        Engine.Frame();
+        Assert.Equal(1, Placed());
         placement.RemoveLastPlaced();
         Engine.Frame();
         Assert.Equal(0, Placed());

@@ -55,6 +55,14 @@ public class ResearchTests
         Assert.Equal(1, research.availableResearch[1].level);
         Assert.False(research.IsResearching);
         Assert.Equal(0, research.AssignedLabours);
+
+        Harness.Restart();
+        research = ResearchManager.instance;
+        research.availableResearch = new[] { research.availableResearch[0] }; // the save holds more research than the game
+        research.Load();
+        Assert.True(Engine.RunUntil(() => Harness.Logged(LogType.Log, "Forschung geladen.")));
+        Assert.Equal(1, research.availableResearch[0].level);
+        Assert.False(research.IsResearching); // the saved running research is not among them
     }
 
     [Fact]

@@ -44,4 +44,7 @@ public static class Addressables
         });
         return new(op);
     }
+
+    // Releases what the load holds: the handle is no longer valid.
+    public static void Release<T>(AsyncOperationHandle<T> handle) => handle.Release();
 }

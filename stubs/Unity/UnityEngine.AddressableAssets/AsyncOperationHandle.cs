@@ -9,6 +9,7 @@ public enum AsyncOperationStatus { None, Succeeded, Failed }
 internal sealed class Operation<T> : TaskCompletionSource<T>
 {
     internal AsyncOperationStatus status;
+    internal bool released;
 
     internal void Finish(T result, AsyncOperationStatus status)
     {
@@ -26,4 +27,6 @@ public struct AsyncOperationHandle<TObject>
     public AsyncOperationStatus Status => op.status;
     public TObject Result => op.Task.IsCompleted ? op.Task.Result : default;
     public Task<TObject> Task => op.Task;
+    public bool IsValid() => op != null && !op.released;
+    internal void Release() => op.released = true;
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Camera (perspective projection from fieldOfView and the screen size; Render clears the target), Screen, Resolution, RefreshRate and QualitySettings (fixed display modes and quality names) (engine stand-in written for this project, not Unity's code).
+// Stand-in for Unity's Camera (perspective projection from fieldOfView and the screen size; Render clears the target), Screen, Resolution, RefreshRate and QualitySettings (fixed display modes and quality names, each quality level with VSync on) (engine stand-in written for this project, not Unity's code).
 using System;
 using System.Globalization;
 using System.Linq;
@@ -81,5 +81,6 @@ public static class QualitySettings
     public static int vSyncCount = 1;
     public static string[] names => new[] { "Low", "Medium", "High", "Ultra" };
     public static int GetQualityLevel() => level;
-    public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) => level = index;
+    // Each level carries its own settings; here every level syncs to every vertical blank, applied with the level.
+    public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { level = index; vSyncCount = 1; }
 }

@@ -136,6 +136,7 @@ namespace UnityEngine
         internal static Object Instantiate(Object original, Transform parent, Vector3? position, Quaternion? rotation)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+            Time.RequireMainThread("Instantiate");
             switch (original)
             {
                 case GameObject g:

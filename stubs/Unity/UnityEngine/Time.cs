@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Time: one fixed step per frame of the stand-in player loop (not Unity's code).
-// As in Unity, the frame's times can only be read on the main thread (the thread that reset the engine).
+// As in Unity, the frame's times (and Instantiate) can only be used on the main thread, the thread that reset the engine.
 namespace UnityEngine
 {
     public static class Time
@@ -11,8 +11,17 @@ namespace UnityEngine
         static int frameCount_;
         static int mainThread = System.Environment.CurrentManagedThreadId;
 
-        static T MainThread<T>(T value, string name) => System.Environment.CurrentManagedThreadId == mainThread ? value
-            : throw new UnityException($"get_{name} can only be called from the main thread.");
+        internal static void RequireMainThread(string name)
+        {
+            if (System.Environment.CurrentManagedThreadId != mainThread)
+                throw new UnityException($"{name} can only be called from the main thread.");
+        }
+
+        static T MainThread<T>(T value, string name)
+        {
+            RequireMainThread("get_" + name);
+            return value;
+        }
 
         public static float deltaTime => MainThread(step, nameof(deltaTime));
         public static float time => MainThread(time_, nameof(time));
