@@ -41,8 +41,8 @@ public class UI_Inspector : MonoBehaviour
             container = StartWindowed();
             Button button = Windowed.rootVisualElement.Q<Button>("Close");
 
-            Func();
-            async void Func()
+            ShowTitle();
+            async void ShowTitle()
             {
                 // Waits across frames until Inspector has an item with a name. If a name never
                 // arrives, this loop runs forever.
@@ -63,8 +63,8 @@ public class UI_Inspector : MonoBehaviour
 
             Button button = Fullscreen.rootVisualElement.Q<Button>("Close");
 
-            Func();
-            async void Func()
+            ShowTitle();
+            async void ShowTitle()
             {
                 while (Inspector.Instance.GetItem().name == null)
                 {

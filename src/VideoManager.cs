@@ -162,7 +162,7 @@ public class VideoManager : MonoBehaviour
         }
     }
 
-    // Hilfsmethode f¸r HDRP Volume Components
+    // Hilfsmethode für HDRP Volume Components
     private bool TryGet<T>(out T component) where T : VolumeComponent
     {
         component = null;

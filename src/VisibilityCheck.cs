@@ -360,7 +360,7 @@ public class VisibilityCheck : MonoBehaviour
     }
     #endregion
 
-    #region BurstJobuCalculations
+    #region BurstJobCalculations
     /// <summary>
     /// Each index writes only its own slot, so the parallel job needs no locking.
     /// </summary>

@@ -110,7 +110,7 @@ public class snapshot_data : MonoBehaviour
         // Repeats the inner scan, each pass starting where the last one stopped, until a pass adds
         // nothing. This lets the total exceed one pass of steps.
         int countering = 0;
-        int previus = 0;
+        int previous = 0;
     
         while (true)
         {
@@ -118,8 +118,8 @@ public class snapshot_data : MonoBehaviour
             // position.
             countering += await Cast(position, corrector, size, countering);
     
-            if (countering == previus) break;
-            previus = countering;
+            if (countering == previous) break;
+            previous = countering;
         }
     
         return countering;
