@@ -90,7 +90,6 @@ public class AudioManager3D : MonoBehaviour
         catch (System.Exception e)
         {
             Debug.LogError("[AudioManager3D] LoadAssetsAsync failed: " + e.Message);
-            list = null;
         }
 
         if (list != null)

@@ -170,12 +170,8 @@ public class ControlManager : MonoBehaviour
         // falls back to the asset's own path.
         playerInput.actions.RemoveAllBindingOverrides();
 
-        foreach (var entry in loadedOverrides)
+        foreach (var (actionName, bindingPart, overridePath) in loadedOverrides)
         {
-            string actionName = entry.actionName;
-            BindingPart bindingPart = entry.bindingPart;
-            string overridePath = entry.overridePath;
-
             if (string.IsNullOrEmpty(overridePath))
             {
                 continue;

@@ -42,14 +42,14 @@ public class Elevator_Handle : MonoBehaviour
         {
             // Single digits get a leading zero: 7 shows "07" and -3 shows "-03"; values of 10 or
             // more, or -10 or less, print as they are.
-            Level.text = "0" + (level).ToString();
+            Level.text = "0" + level;
         }
         else if (level < 0 && level > -10)
         {
-            Level.text = ("-0" + (level * -1)).ToString();
+            Level.text = "-0" + (level * -1);
         }
         else
-            Level.text = (level).ToString();
+            Level.text = level.ToString();
     }
     [ContextMenu("Switch_Doors")]
     public void Switch_Door()

@@ -267,7 +267,7 @@ public partial struct EntityMoverSystem : ISystem
             if (engagedClimb && blocked)
             {
                 // Max keeps a faster upward speed instead of lowering it to climbSpeed.
-                vy = math.max(vy, (float)entity.stats.climbSpeed);
+                vy = math.max(vy, entity.stats.climbSpeed);
             }
 
             // Commit vertical step

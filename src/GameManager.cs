@@ -27,7 +27,7 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// Reading this property also updates the serialized _locked field.
     /// </summary>
-    public bool locked => _locked = UIManager.InUse() || UIManager.OnMainMenu ? true : false;
+    public bool locked => _locked = UIManager.InUse() || UIManager.OnMainMenu;
 
     public static GameManager instance;
 

@@ -143,7 +143,7 @@ public class Interaction_UI : MonoBehaviour
 
         dialog_token = true;
         Dialog.gameObject.SetActive(true);
-        Label label = Dialog.GetComponent<UIDocument>().rootVisualElement.Q<Label>();
+        Label label = Dialog.rootVisualElement.Q<Label>();
         label.text = text; 
         // The style class comes from the enum name, so renaming a Dialog_Type value needs a
         // matching stylesheet class.

@@ -76,17 +76,7 @@ public class PlayerControl : MonoBehaviour
     float speed;
     [SerializeField]
     bool alt;
-    bool locked
-    {
-        get
-        {
-            return GameManager.instance.locked;
-        }
-        set
-        {
-
-        }
-    }
+    bool locked => GameManager.instance.locked;
     Task currentCrouchTask;
     Task currentLeanTask;
     int leanRequest; // counts lean interpolations, so an older one stops once a newer one starts
@@ -121,16 +111,7 @@ public class PlayerControl : MonoBehaviour
             return _grounded;
         }
     }
-    bool moving
-    {
-        get
-        {
-            if (direction.x != 0 || direction.y != 0)
-                return true;
-            else
-                return false;
-        }
-    }
+    bool moving => direction.x != 0 || direction.y != 0;
     private void FixedUpdate()
     {
         if (Player == null) return;
@@ -266,11 +247,6 @@ public class PlayerControl : MonoBehaviour
         // Calculate targetWeight from crouch_step
         float targetWeight = (float)crouch_step / PO.crouch_steps;
 
-        // Check if the currentCrouchTask is running
-        if (currentCrouchTask != null && !currentCrouchTask.IsCompleted)
-        {
-        }
-
         // Start interpolating the crouch animator layer weight
         currentCrouchTask = UpdateCrouchLayerWeightAsync(targetWeight);
     }
@@ -342,12 +318,6 @@ public class PlayerControl : MonoBehaviour
         {
             float targetLean = context.ReadValue<float>();
 
-
-            // Check if the currentLeanTask is running
-            if (currentLeanTask != null && !currentLeanTask.IsCompleted)
-            {
-            }
-
             // Start interpolating the lean animator value
             currentLeanTask = UpdateLeanLayerAsync(targetLean);
         }
@@ -391,9 +361,6 @@ public class PlayerControl : MonoBehaviour
         look.x -= mouse.x;
         look.x = Mathf.Clamp(look.x, -90, 90);
         look.y += mouse.y;
-        float _look = Camera_X.transform.localRotation.x;
-        _look = Mathf.Clamp(_look, -90f, 90f);
-        float lookY = Camera_Y.transform.localRotation.y;
         Camera_X.transform.localRotation = Quaternion.Euler(look.x, 0, 0);
         Camera_Y.transform.localRotation = Quaternion.Euler(0, look.y, 0);
     }

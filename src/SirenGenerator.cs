@@ -37,7 +37,7 @@ public class SirenGenerator : MonoBehaviour
             float t = (float)i / sampleRate;
 
             // Frequency interpolation (classic siren wail)
-            float freq = Mathf.Lerp(minFrequency, maxFrequency, Mathf.PingPong(t * 1f, 1f));
+            float freq = Mathf.Lerp(minFrequency, maxFrequency, Mathf.PingPong(t, 1f));
 
             // Envelope to avoid clicks at loop edges (fade in/out)
             float envelope = Mathf.SmoothStep(0f, 1f, (float)i / sampleCount);

@@ -58,14 +58,7 @@ public class UIManager : MonoBehaviour
         }
     }
 
-    public bool OnMainMenu
-    {
-        get
-        {
-            if (mainMenu.activeSelf) return true;
-            else return false;
-        }
-    }
+    public bool OnMainMenu => mainMenu.activeSelf;
 
     void Awake()
     {
