@@ -156,9 +156,8 @@ public class UIControlOptions : MonoBehaviour
                 {
                     rebindPromptDocument.SetActive(false);
                     rebindSuccessDocument.SetActive(true);
-                    // Invoke looks the method up by its string name, so renaming HideRebindSuccess
-                    // silently stops the success prompt from hiding after one second.
-                    Invoke("HideRebindSuccess", 1);
+                    // The success prompt hides again after one second.
+                    Invoke(nameof(HideRebindSuccess), 1);
                     GenerateBindingUI(); // UI neu generieren
                 });
             };
