@@ -85,7 +85,7 @@ public partial struct EntityMoverSystem : ISystem
             AliveLookup = _aliveLookup
         }.ScheduleParallel(state.Dependency);
 
-        // 1) Enemy: move on XZ + blocked -> climb -> gravity + climb resolve
+        // Enemy: move on XZ + blocked -> climb -> gravity + climb resolve
         var handle2 = new EnemyMoveClimbWhenBlockedJob
         {
             DeltaTime = dt,
@@ -210,7 +210,7 @@ public partial struct EntityMoverSystem : ISystem
             ref CombatEntity entity,
             in EntityTracking tracking)
         {
-            // ---- 2) Move on XZ (always), resolve penetration immediately ----
+            // ---- Move on XZ (always), resolve penetration immediately ----
             float3 pos = transform.Position;
 
             // With no target the unit makes no XZ move, but gravity and collision still apply
@@ -230,7 +230,7 @@ public partial struct EntityMoverSystem : ISystem
             blocked |= ResolveXZAgainst(ref probe, Grounds);
             blocked |= ResolveXZAgainst(ref probe, Obstacles);
 
-            // ---- 3) Climb forced when blocked AND inside Climb volume (local XZ proximity) ----
+            // ---- Climb forced when blocked AND inside Climb volume (local XZ proximity) ----
             bool engagedClimb = false;
             float3 climbDir = default;
 
@@ -256,7 +256,7 @@ public partial struct EntityMoverSystem : ISystem
                 }
             }
 
-            // ---- 4) Vertical: either climb OR gravity ----
+            // ---- Vertical: either climb OR gravity ----
             float vy = entity.velocityY;
 
             // Gravity is applied even while climbing; climbing only raises the result below.
@@ -296,7 +296,7 @@ public partial struct EntityMoverSystem : ISystem
                     entity.rotationSpeed);
             }
 
-            // ---- 6) Commit transform + entity data ----
+            // ---- Commit transform + entity data ----
             transform.Position = nextPos;
 
             entity.velocityY = vy;

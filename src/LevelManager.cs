@@ -29,10 +29,10 @@ public class LevelManager : MonoBehaviour
         // loading completes.
         if (sceneName != "MainMenu") Interaction_UI.instance?.ShowProgressDialog(new Interaction { info_text = new InteractionInfo { progressBar = "Szene wird geladen..." } });
 
-        // 1. Alte Sceneladen auslagern
+        // Alte Sceneladen auslagern
         if (!string.IsNullOrEmpty(currentLoadedScene))
         {
-            // 2. Überprüfung ob noch geladen ist
+            // Überprüfung ob noch geladen ist
             Scene currentScene = SceneManager.GetSceneByName(currentLoadedScene);
             // Unloading is skipped when the recorded scene is no longer loaded, so a scene removed
             // elsewhere does not make UnloadSceneAsync fail.
@@ -43,7 +43,7 @@ public class LevelManager : MonoBehaviour
             }
         }
 
-        // 3. Neue Scene laden
+        // Neue Scene laden
         AsyncOperation operation = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
 
         // Polling yields one frame per step; progress runs 0 to 1, shown as 0 to 100 percent.
@@ -53,7 +53,7 @@ public class LevelManager : MonoBehaviour
             await Task.Yield();
         }
 
-        // 5. Letzte Szene aktualisieren
+        // Letzte Szene aktualisieren
         currentLoadedScene = sceneName;
 
         if (sceneName != "MainMenu")
