@@ -45,24 +45,21 @@ public class Interaction_System : MonoBehaviour
         bool progressbar = interaction.progress_set.HasFlag(Progress_Setting.progressbar);
         try
         {
-            
             float startTime = Time.realtimeSinceStartup;
             float duration = interaction.time;
             // The loop runs on the main thread, where the engine's time may be read; each
             // Task.Yield waits for the next frame.
+            // Stops when the duration has passed, or when a cancel is requested and the
+            // interaction does not carry the nocancel flag.
+            while (Time.realtimeSinceStartup < startTime + duration && !(canceling && !interaction.progress_set.HasFlag(Progress_Setting.nocancel)))
             {
-                // Stops when the duration has passed, or when a cancel is requested and the
-                // interaction does not carry the nocancel flag.
-                while (Time.realtimeSinceStartup < startTime + duration && !(canceling && !interaction.progress_set.HasFlag(Progress_Setting.nocancel)))
-                {
-                    float timeElapsed = Time.realtimeSinceStartup - startTime;
-                    // Example: 1.5 s elapsed of a 3 s duration gives 50. A duration of zero never
-                    // enters the loop.
-                    float normalizedTime = (timeElapsed / duration) * 100f;
-                    interaction.SetProgress(normalizedTime);
+                float timeElapsed = Time.realtimeSinceStartup - startTime;
+                // Example: 1.5 s elapsed of a 3 s duration gives 50. A duration of zero never
+                // enters the loop.
+                float normalizedTime = (timeElapsed / duration) * 100f;
+                interaction.SetProgress(normalizedTime);
 
-                    await Task.Yield();
-                }
+                await Task.Yield();
             }
         }
         catch (System.Exception e)
