@@ -44,7 +44,6 @@ public class Interaction
     [Tooltip("Event triggered when the interaction executes with specified parameters.")]
     public UnityEvent<int, float, string> Interact;	// event containing different input variabels.
 
-    // Returns true if the interaction is done executing.
     public bool done => !busy;          				// Returns true if the interaction is done.
     
 
@@ -134,14 +133,12 @@ public class Interaction
     // Resets the interaction progress to 0%.
     public void ResetProgress() => progress = 0;
 
-    // Sets the progress percentage of the interaction.
     /// <summary>
     /// Sets the progress percentage of the interaction manually.
     /// </summary>
     /// <param name="pr">The percentage value to set.</param>
     public float SetProgress(float pr) => progress = pr;
     
-    // Gets the current progress of the interaction.
     /// <summary>
     /// Gets the current progress of the interaction.
     /// </summary>
